@@ -1,0 +1,20 @@
+using game.sfx.lookup;
+using UnityEngine;
+
+namespace game.entities.enemy.action
+{
+	public class BActionDieSpawnCandy : BubbleInteraction
+	{
+		public BActionDieSpawnCandy(Enemy e) : base(e)
+		{
+		}
+
+		public override bool DoBubble(Bubble b)
+		{
+			_e.Die();
+			_e.SpawnEnemy(1);
+			b.animOnDeath = false;
+			return true;
+		}
+	}
+}
