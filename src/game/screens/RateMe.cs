@@ -9,7 +9,6 @@ namespace game.screens
 	
     using Button 		= gui.Button;
     using gui.descriptor;
-    using gui.descriptor.anim;
 	
 	public class RateMe : GameScreen
 	{

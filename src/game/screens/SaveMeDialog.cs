@@ -9,7 +9,6 @@ namespace game.screens
 	
     using Button 		= gui.Button;
     using gui.descriptor;
-    using gui.descriptor.anim;
 	
 	public class SaveMeDialog : GameScreen
     {
@@ -162,6 +161,7 @@ namespace game.screens
 				UnloadAssets(_mode.GetGUIManager());
 				_mode.CloseDialog(this);
 			}
+			else _mode.ShowBuyStarcakeDialog();
 		}
 	}
 }

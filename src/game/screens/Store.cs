@@ -4,13 +4,11 @@ namespace game.screens
 	using UnityEngine;
 	using update;
 	using gui;
-	using ui.store;
     using sfx.playback;
     using sfx.lookup;
 
     using Button 		= gui.Button;
     using gui.descriptor;
-    using gui.descriptor.anim;
 
 	public class Store : GameScreen
 	{

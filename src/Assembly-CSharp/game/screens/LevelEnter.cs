@@ -95,9 +95,20 @@ namespace game.screens {
         }
 
         private void OnPlayClick() {
+            _mode.ResumeMusic();
+            _mode.OnPauseDialogClose();
+            _mode.CloseDialog(this);
         }
 
         private void OnLevelSelectClick() {
+            _mode.DisposeLevelSpawns();
+            _mode.OnLevelModeLeave();
+            _mode.HideLevelBG(_world);
+
+            _mode.ShowLevelSelect(_levelIndex + 1, _bonus, false);
+
+            _mode.OnPauseDialogClose();
+            _mode.CloseDialog(this);
         }
 
         private void OnHelpClick() {

@@ -28,6 +28,7 @@ namespace game.screens {
             _inter.AddCallBack(0, OnPlayClick);
             _inter.AddCallBack(1, OnLevelSelectClick);
             _inter.AddCallBack(2, OnTryAgainClick);
+            _inter.AddCallBack(3, OnHelpClick);
 
             _worldText = (TextVisual)_inter.GetChild(7);
 

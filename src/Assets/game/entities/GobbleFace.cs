@@ -2,7 +2,6 @@ using UnityEngine;
 using gui;
 using visual;
 using anim;
-using lang;
 
 namespace game.entities
 {

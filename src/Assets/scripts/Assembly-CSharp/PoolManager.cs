@@ -343,6 +343,7 @@ public class PoolManager {
 		_enemyTData.Add((int)EnemyType.GHOST, CreateEQ("enemy_paperbag_p", (int)EnemyType.GHOST, 	-1, 20));
 		_enemyTData.Add((int)EnemyType.FIRE, CreateEQ("enemy_firecore_p", (int)EnemyType.FIRE, 	-1, 40));
 		_enemyTData.Add((int)EnemyType.BOMB, CreateEQ("enemy_bomb_p", (int)EnemyType.BOMB, 		-1, 20));
+		_enemyTData.Add(10, CreateEQ("enemy_bomb_p", 10, 		-1, 10));
 		_enemyTData.Add((int)EnemyType.ELEC, CreateEQ("enemy_elec_bomb_p", (int)EnemyType.ELEC, 	-1, 20));
 		_enemyTData.Add((int)EnemyType.PIG, CreateEQ("prop_piggy_p", (int)EnemyType.PIG, 			-1, 20));
 		_enemyTData.Add((int)EnemyType.CUPCAKE, CreateEQ("prop_cupcake_holder_anim_p", (int)EnemyType.CUPCAKE, 	-1, 3));

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using game;
-using game.particle;
 
 namespace game.level
 {

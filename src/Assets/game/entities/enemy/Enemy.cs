@@ -5,7 +5,6 @@ using update;
 using visual;
 using anim;
 using sfx.playback;
-using anim.sprite;
 
 namespace game.entities.enemy
 {

@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
-using game.gui.fx;
-using game.update;
-using game.sfx.playback;
-using game.sfx.lookup;
+using gui.fx;
+using update;
+using sfx.playback;
+using sfx.lookup;
 using game.data.lookup;
 
 namespace game.screens
@@ -71,7 +71,7 @@ namespace game.screens
 				_slots[i].SetPos( GetAdjustedSlotPos( i < 8 ? i : i - 8, i >= 8 ) );
 				_slots[i].SetSize( new Vector3( SLOT_SIZE.x, SLOT_SIZE.y, SLOT_SIZE.z ) );
 				_slots[i].TriggerSetDataComplete();
-				_slots[i].SetOnAction( gui.Entity.ACTION_CLICK, new Action<int>( OnLevelSlotClick ), i );
+				_slots[i].SetOnAction( (int)gui.Button.ACTION.CLICK, new Action<int>( OnLevelSlotClick ), i );
 				_slots[i].clickSFX = _mode.buttonUpNiceSFX;
 				
 				AddAnimsToGO( _slots[i].GetGameObject(), 1.0f, 1.0f );
@@ -106,7 +106,7 @@ namespace game.screens
 			_soundSwitch.SetSelected( _mode.user.IsSoundOn() );
 			_musicSwitch.SetSelected( _mode.user.IsMusicOn() );
 			
-			_levelIndicator = _mode.poolMgr.GetFX( VisualFXPool.LEVEL_INDICATOR, 0 );
+			_levelIndicator = _mode.poolMgr.GetFX( (int)PoolManager.FXCAT.LEVEL_INDICATOR, 0 );
 			
 			_planets = new gui.Draggable[4];
 			
@@ -121,9 +121,9 @@ namespace game.screens
 
 		protected void AddActionsToSlot( gui.Button b, int index )
 		{
-			b.SetOnAction( gui.Entity.ACTION_ENTER, new Action<gui.Button, int>( OnSlotEnter ), b, index );
-			b.SetOnAction( gui.Entity.ACTION_LEAVE, new Action<gui.Button, int>( OnSlotLeave ), b, index );
-			b.SetOnAction( gui.Entity.ACTION_CANCEL, new Action<gui.Button, int>( OnSlotCancel ), b, index );
+			b.SetOnAction( (int)gui.Button.ACTION.ENTER, new Action<gui.Button, int>( OnSlotEnter ), b, index );
+			b.SetOnAction( (int)gui.Button.ACTION.LEAVE, new Action<gui.Button, int>( OnSlotLeave ), b, index );
+			b.SetOnAction( (int)gui.Button.ACTION.CANCEL, new Action<gui.Button, int>( OnSlotCancel ), b, index );
 		}
 		
 		protected void OnSlotEnter( gui.Button b, int index )
@@ -256,7 +256,7 @@ namespace game.screens
 					{
 						if (doUnlock)
 						{
-							int numLevels = _mode.user.NumLevelsCompleted( _world );
+							int numLevels = _mode.user.NumLevelsCompleted( _world, false );
 							
 							if (level == numLevels)
 							{
@@ -343,20 +343,20 @@ namespace game.screens
 		void BossLeaveAnim()
 		{
 			Vector3 pos = new Vector3(160, 100, 240) + new Vector3(-160, 100, 0);
-			_mode.PlayParticleFX( pos, (int)ParticleFXPool.GLITTER_BURST );
+			_mode.PlayParticleFX( pos, (int)PoolManager.FXCAT.LEVEL_UNLOCK );
 			_mode.PlaySFX( _mode.scoreHudStarHitSFX );
 			_mode.GUIScreenShake( 0.3f, new Vector3(0.5f, 0, 0.5f) );
-			_mode.PlayAnimFX(pos, (int)AnimFXPool.BOSS_LEAVE_ANIM, 0, (int)GameMode.WorldOrder.MENUS, "boss_holder_map_leave", new Vector3(0.75f,0.75f,0.75f) );
+			_mode.PlayAnimFX(pos, (int)PoolManager.FXCAT.LEVEL_SELECT_BOSS_LEAVE, 0, (int)GameMode.WorldOrder.MENUS, "boss_holder_map_leave", new Vector3(0.75f,0.75f,0.75f) );
 			AddTA( new TimedAction( new Func<SFXEvent, Channel>( _mode.PlaySFX ), _mode.bossNoSFX ), 0.2f );
 		}
 
 		void BossDeathAnim()
 		{
 			Vector3 pos = new Vector3(160, 100, 240) + new Vector3(-160, 100, 0);
-			_mode.PlayParticleFX( pos, (int)ParticleFXPool.GLITTER_BURST );
+			_mode.PlayParticleFX( pos, (int)PoolManager.FXCAT.LEVEL_UNLOCK );
 			_mode.PlaySFX( _mode.scoreHudStarHitSFX );
 			_mode.GUIScreenShake( 0.3f, new Vector3(0.5f, 0, 0.5f) );
-			_mode.PlayAnimFX(pos, (int)AnimFXPool.BOSS_DEATH_ANIM, 0, (int)GameMode.WorldOrder.MENUS, "boss_holder_map_death", new Vector3(0.75f,0.75f,0.75f) );	
+			_mode.PlayAnimFX(pos, (int)PoolManager.FXCAT.LEVEL_SELECT_BOSS_DEATH, 0, (int)GameMode.WorldOrder.MENUS, "boss_holder_map_death", new Vector3(0.75f,0.75f,0.75f) );	
 			_mode.PlaySFX( _mode.bossCrashSFX );
 		}
 		
@@ -398,7 +398,7 @@ namespace game.screens
 		
 		void UnlockWorld()
 		{
-			_mode.PlayParticleFX( SLOT_POS + new Vector3(-160, 100, 0), (int)ParticleFXPool.GLITTER_BURST_LARGE );
+			_mode.PlayParticleFX( SLOT_POS + new Vector3(-160, 100, 0), (int)PoolManager.FXCAT.WORLD_UNLOCK );
 			_mode.PlaySFX( _mode.scoreHudStarHitSFX );
 			_mode.GUIScreenShake( 0.3f, new Vector3(0.5f, 0, 0.5f) );
 			_mode.PlaySFX( _mode.scoreHudStarFlashSFX );
@@ -417,7 +417,7 @@ namespace game.screens
 			UpdateClickedSlotData( index );
 			
 			Vector3 pos = GetAdjustedSlotPos( slotIndex, bonus ) + new Vector3(-160, 100, 0);
-			_mode.PlayParticleFX( pos, (int)ParticleFXPool.GLITTER_BURST );
+			_mode.PlayParticleFX( pos, (int)PoolManager.FXCAT.LEVEL_UNLOCK );
 			_mode.PlaySFX( _mode.scoreHudStarHitSFX );
 			_mode.GUIScreenShake( 0.3f, new Vector3(0.5f, 0, 0.5f) );
 		}
@@ -499,11 +499,11 @@ namespace game.screens
 			}
 			if (_mode.user.HasPlayedLevelOne())
 			{
-				_planet.ClearFlag( gui.Entity.FLAG_LOCK );
+				_planet.ClearFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
 			else
 			{
-				_planet.SetFlag( gui.Entity.FLAG_LOCK );
+				_planet.SetFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
 		}
 		
@@ -516,20 +516,20 @@ namespace game.screens
 			planet.SetElasticity( new Vector3(1, 0, 0.1f));
 			planet.SetElasticBounds( new Vector3(-1, 0, -1) );
 			planet.SetSize( new Vector3(256, 1, 256) );
-			_mode.GetGUIManager().AddAnimToGO( planet.GetGameObject(), gui.GUIManager.CLIP_LANDED , 1.0f, 1.0f, 1 );
-			_mode.GetGUIManager().AddAnimToGO( planet.GetGameObject(), gui.GUIManager.CLIP_PULSE_SLOW , 1.0f, 1.0f, 1 );
-			_mode.GetGUIManager().AddAnimToGO( planet.GetGameObject(), gui.GUIManager.CLIP_PULSE_DOWN , 0.99f, 1.01f, 1 );
+			_mode.GetGUIManager().AddAnimToGO( planet.GetGameObject(), (int)gui.Manager.ANIM.JIGGLE_2D_BIG , 1.0f, 1.0f, 1 );
+			_mode.GetGUIManager().AddAnimToGO( planet.GetGameObject(), (int)gui.Manager.ANIM.BREATHE_2D_BIG , 1.0f, 1.0f, 1 );
+			_mode.GetGUIManager().AddAnimToGO( planet.GetGameObject(), (int)gui.Manager.ANIM.BREATHE_2D_PRESSED , 0.99f, 1.01f, 1 );
 			AddAnimsToGO( planet.GetGameObject(), 1.0f, 1.0f );
 			planet.SetState( "normal" );
-			planet.SetOnAction( gui.Entity.ACTION_START_DRAG, OnPlanetStartDrag );
-			planet.SetOnAction( gui.Entity.ACTION_FLICK, OnPlanetFlick );
-			planet.SetOnAction( gui.Entity.ACTION_DRAG, OnPlanetMove );
+			planet.SetOnAction( (int)gui.Draggable.DRAG_ACTION.ENTER, OnPlanetStartDrag );
+			planet.SetOnAction( (int)gui.Draggable.DRAG_ACTION.FLICK, OnPlanetFlick );
+			planet.SetOnAction( (int)gui.Draggable.DRAG_ACTION.MOVE_FINISH, OnPlanetMove );
 			return planet;
 		}
 		
 		void DoPlanetAnims()
 		{
-			string clip = _mode.GetGUIManager().GetClipName( gui.GUIManager.CLIP_NORMAL );
+			string clip = _mode.GetGUIManager().GetClipName( (int)gui.Manager.ANIM.BREATHE_2D );
 			_planet.GetGameObject().animation[clip].layer = 2;
 			_planet.GetGameObject().animation.CrossFade( clip, 0.3f );
 		}
@@ -607,7 +607,7 @@ namespace game.screens
 			}
 			else
 			{
-				_planet.SetElasticTarget( new Vector3(dir*(-330), 0, 0), planetShootOffTime );
+				_planet.SetElasticTarget( new Vector3(dir*(-330), 0, 0), planetShootOffTime, (int)TweenType.SMOOTHER_STEP );
 				_mode.GetUpdateMgr().AddTimedAction( new TimedAction( _planet.Hide ), 0.31f, _planetAnimSequence );
 						
 				AddTA( new TimedAction( UpdateNavDots ), 0.05f );
@@ -636,8 +636,8 @@ namespace game.screens
 		
 		void JigglePlanet()
 		{
-			string clip = _mode.GetGUIManager().GetClipName( gui.GUIManager.CLIP_PULSE_SLOW );
-			string landClip = _mode.GetGUIManager().GetClipName( gui.GUIManager.CLIP_LANDED );
+			string clip = _mode.GetGUIManager().GetClipName( (int)gui.Manager.ANIM.BREATHE_2D_BIG );
+			string landClip = _mode.GetGUIManager().GetClipName( (int)gui.Manager.ANIM.JIGGLE_2D_BIG );
 			_planet.PlayAnim( clip );
 			if (_worldUnlocked)
 			{
@@ -690,11 +690,11 @@ namespace game.screens
 		void ShowLevelSlots( bool skipAnim )
 		{
 			string slotAnim = _mode.GetGUIManager().GetClipName( InterfaceLevelSelect.CLIP_SLOT_POP );
-			string normalClipName = _mode.GetGUIManager().GetClipName( gui.GUIManager.CLIP_NORMAL );
+			string normalClipName = _mode.GetGUIManager().GetClipName( (int)gui.Manager.ANIM.BREATHE_2D );
 			
-			int numLevels = _mode.worldMgr.NumLevels( _world );
+			int numLevels = _mode.worldMgr.NumLevels( _world, false );
 			int numBonus = _mode.worldMgr.NumLevels( _world, true );
-			int numUnlocked = _mode.user.NumLevelsCompleted( _world );
+			int numUnlocked = _mode.user.NumLevelsCompleted( _world, false );
 			
 			float delay = 0.2f;
 			for (int i = 0; i < _slots.Length; i++) 
@@ -720,12 +720,12 @@ namespace game.screens
 						_slots[i].SetValue( "B" + (i + 1 - 8 + (_world - 1) * 2).ToString() );
 						if (numUnlocked < numLevels)
 						{
-							_slots[i].SetFlag( gui.Entity.FLAG_LOCK );
+							_slots[i].SetFlag( (int)gui.Entity.FLAG.DISABLED );
 							_slots[i].SetState( "locked" ); 
 						}
 						else
 						{
-							_slots[i].ClearFlag( gui.Entity.FLAG_LOCK );
+							_slots[i].ClearFlag( (int)gui.Entity.FLAG.DISABLED );
 							_slots[i].SetState( "normal" );
 							
 							if (skipAnim)
@@ -744,12 +744,12 @@ namespace game.screens
 						_slots[i].SetValue( (i + 1 + (_world - 1) * 8).ToString() );
 						if (i > numUnlocked)
 						{
-							_slots[i].SetFlag( gui.Entity.FLAG_LOCK );
+							_slots[i].SetFlag( (int)gui.Entity.FLAG.DISABLED );
 							_slots[i].SetState( "locked" ); 
 						}
 						else
 						{
-							_slots[i].ClearFlag( gui.Entity.FLAG_LOCK );
+							_slots[i].ClearFlag( (int)gui.Entity.FLAG.DISABLED );
 							_slots[i].SetState( "normal" );
 							if (skipAnim)
 							{
@@ -776,26 +776,26 @@ namespace game.screens
 		{
 			if (_world == 1)
 			{
-				_navLeft.SetFlag( gui.Entity.FLAG_LOCK );
+				_navLeft.SetFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
 			else
 			{
-				_navLeft.ClearFlag( gui.Entity.FLAG_LOCK );
+				_navLeft.ClearFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
 			if (_world == 4)
 			{
-				_navRight.SetFlag( gui.Entity.FLAG_LOCK );
+				_navRight.SetFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
 			else
 			{
-				_navRight.ClearFlag( gui.Entity.FLAG_LOCK );
+				_navRight.ClearFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
 		}
 		
 		void ShowNavButtons()
 		{
 			//post level unlock, make sure pressed state gets cleared
-			string normalClipName = _mode.GetGUIManager().GetClipName( gui.GUIManager.CLIP_NORMAL );
+			string normalClipName = _mode.GetGUIManager().GetClipName( (int)gui.Manager.ANIM.BREATHE_2D );
 			AddTA( new TimedAction( new Func<string, float>( ((gui.Button)_inter.GetChild( InterfaceLevelSelect.ENTITY_LEFT )).PlayAnim ), normalClipName ), 0.1f );
 			AddTA( new TimedAction( new Func<string, float>( ((gui.Button)_inter.GetChild( InterfaceLevelSelect.ENTITY_RIGHT )).PlayAnim ), normalClipName ), 0.4f );
 		
@@ -823,6 +823,10 @@ namespace game.screens
 			for (int i = 0; i < _slots.Length; i++)
 			{
 				_slots[i].Hide();
+			}
+			for (int i = 0; i < _dots.Length; i++)
+			{
+				_dots[i].Hide();
 			}
 			_planet.Hide();
 		}
@@ -860,7 +864,7 @@ namespace game.screens
 		
 		void UpdateClickedSlotData( int index )
 		{
-			int numLevels = _mode.worldMgr.NumLevels( _world );
+			int numLevels = _mode.worldMgr.NumLevels( _world, false );
 			if (index >= numLevels)
 			{
 				SetSlotData( _slots[index], _mode.user.GetLevelData( _world, true, index - numLevels ) );
@@ -873,13 +877,13 @@ namespace game.screens
 		
 		void DisableHideEntity( gui.Entity e )
 		{
-			e.SetFlag( gui.Entity.FLAG_LOCK );
+			e.SetFlag( (int)gui.Entity.FLAG.DISABLED );
 			e.Hide();
 		}
 		
 		void EnableShowEntity( gui.Entity e )
 		{
-			e.ClearFlag( gui.Entity.FLAG_LOCK );
+			e.ClearFlag( (int)gui.Entity.FLAG.DISABLED );
 			e.Show();
 		}
 
@@ -894,7 +898,7 @@ namespace game.screens
 			{
 				if (_slots[i].HitTest( hitPoint ))
 				{
-					_slots[i].OnAction( gui.Entity.ACTION_CLICK );
+					_slots[i].OnAction( (int)gui.Button.ACTION.CLICK );
 					return true;
 				}
 			}
@@ -957,7 +961,7 @@ namespace game.screens
 		
 		public void OnLevelSlotClick( int index )
 		{
-			int numLevels = _mode.worldMgr.NumLevels( _world );
+			int numLevels = _mode.worldMgr.NumLevels( _world, false );
 			bool bonus = false;
 			int fixedIndex = index;
 			if (index >= numLevels)

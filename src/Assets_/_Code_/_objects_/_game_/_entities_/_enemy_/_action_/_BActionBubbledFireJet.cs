@@ -1,5 +1,5 @@
 using game.entities.enemy.action;
-using game.sfx.lookup;
+using sfx.lookup;
 using UnityEngine;
 using visual;
 

@@ -1,4 +1,4 @@
-using game.sfx.lookup;
+using sfx.lookup;
 using visual;
 
 namespace game.entities.enemy.action

@@ -1,5 +1,5 @@
 	using UnityEngine;
-	using game.sfx.lookup;
+	using sfx.lookup;
 namespace game.entities.enemy.action
 {
 	public class EActionKill : EnemyInteraction

@@ -1,5 +1,5 @@
 using game.level;
-using game.sfx.lookup;
+using sfx.lookup;
 using UnityEngine;
 
 namespace game.entities.enemy.action
@@ -91,7 +91,7 @@ namespace game.entities.enemy.action
 						{
 							_e.SpawnEnemy(9, sc, _e.slotPos, wpos + 0.01F, true);
 							_offSlotSpawnCount = 0;
-							_e.OnBossAnimTrigger((int)BossEnemy.BNMN_ANIM.GUN_OUT);
+							_e.OnBossAnimTrigger((int)Enemy.ANIM.DOOR_OPEN);
 						}
 
 						wpos = 0.0F;
@@ -119,7 +119,7 @@ namespace game.entities.enemy.action
 							_e.SpawnEnemy(type, sc, _nextRandSlot, wpos + .03f, false);
 							_e.SpawnEnemy(type, sc, _nextRandSlot, wpos + .05f, false);
 						}
-						_e.OnBossAnimTrigger((int)BossEnemy.BNMN_ANIM.GUN_OUT);
+						_e.OnBossAnimTrigger((int)Enemy.ANIM.DOOR_OPEN);
 						_offSlotSpawnCount = 0;
 					}
 
@@ -140,7 +140,7 @@ namespace game.entities.enemy.action
 					if (_nextRandSlot == _e.slotPos || _offSlotSpawnCount == 1)
 					{
 						_e.PlaySpawnEffect();
-						_e.OnBossAnimTrigger((int)BossEnemy.BNMN_ANIM.GUN_IN);
+						_e.OnBossAnimTrigger((int)Enemy.ANIM.DOOR_CLOSE);
 					}
 					_playedPreSpawn = true;
 				}

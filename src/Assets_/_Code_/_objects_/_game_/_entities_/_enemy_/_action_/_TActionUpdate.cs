@@ -1,5 +1,5 @@
 using game.level;
-using game.sfx.lookup;
+using sfx.lookup;
 using System;
 using UnityEngine;
 
