@@ -158,6 +158,7 @@ public class GameMode
 	private bool _bossDefeated;
 	private bool _saveMeUsed;
 	private float _animPlayingTime;
+	private float _levelTextTime;
 	private float _timeScale = 1f;
 	private float _timeDilationLeft;
 	
@@ -339,7 +340,7 @@ public class GameMode
 	
 	public void Update()
 	{
-		if (_topGUIDirty)
+		if (_topGUIDirty && !_playing)
 		{
 			_topGUIDirty = false;
 			_topBar.RefreshUserData();
@@ -364,6 +365,15 @@ public class GameMode
 		for (int i = 0; i < NUM_FACES; i++)
 		{
 			_faces[i].Update();
+		}
+		
+		if (_levelTextTime > 0)
+		{
+			_levelTextTime -= Time.deltaTime;
+			if (_levelTextTime <= 0)
+			{
+				_hud.HideLevelText();
+			}
 		}
 		
 		if (_animPlayingTime > 0)
@@ -551,7 +561,7 @@ public class GameMode
 	public void DoLevelTransitionIn(Visual trans, Vector3 pos, TimedAction then)
 	{
 		float t = PlayTransition(trans, pos, trans == levelTransCircle ? Manager.ANIM.LVL_TRANS_ZOOM_IN : Manager.ANIM.LVL_TRANS_FADE_IN);
-		_updateMgr.AddTimedAction(then, t);
+		_updateMgr.AddTimedAction(then, t, _transitionCat);
 	}
 	
 	public void DolevelTransitionOut(Visual trans)
@@ -903,7 +913,7 @@ public class GameMode
 		_hud.SetHearts(HEARTS);
 		_hud.EnableMoveUI();
 		_hud.SetLevelText(bonus ? "BONUS " + ((world - 1) * 2 + index + 1) : "LEVEL " + ((world - 1) * WorldManager.NUM_LEVELS + index + 1));
-		_updateMgr.AddTimedAction(new TimedAction(_hud.HideLevelText), LEVEL_TEXT_TIME);
+		_levelTextTime = LEVEL_TEXT_TIME;
 		_screen = _hud;
 		
 		for (int i = 0; i < NUM_FACES; i++)
@@ -1078,6 +1088,7 @@ public class GameMode
 	public void SpawnWave(Wave wave)
 	{
 		_level.InsertWave(wave);
+		_spawnsDone = false;
 	}
 	
 	public void OnDynamicWavesFinished()
@@ -1095,10 +1106,6 @@ public class GameMode
 				continue;
 			}
 			e.Update(deltaTime);
-			if (e.type == (int)EnemyType.BOSS)
-			{
-				e.UpdateAnims();
-			}
 			if (!e.teleported && e.slotPos == _tpBlueLane && e.elapsedPercent >= _tpBluePos)
 			{
 				Teleport(e);

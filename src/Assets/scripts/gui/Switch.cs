@@ -16,7 +16,7 @@ namespace gui
     public void SetSelected(bool selected)
     {
       _selected = selected;
-      ShowSelected();
+      SetState(selected ? "selected" : "normal");
     }
 
     public bool GetSelected()

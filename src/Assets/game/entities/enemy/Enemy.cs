@@ -334,6 +334,8 @@ namespace game.entities.enemy
 					return new BActionOnFire(_fireVisual,this);
 				case TYPE_FIRECORE:
 					return new BActionDie(this);
+				case TYPE_VANILLA:
+					return new BActionCanBubble(this);
 				case TYPE_PAPERBAG:
 					return new BActionDieSpawnCandy(this);
 				case TYPE_CUPCAKE:

@@ -829,6 +829,7 @@ namespace game.screens
 				_dots[i].Hide();
 			}
 			_planet.Hide();
+			_levelIndicator.Hide();
 		}
 		
 		void SetSlotData( gui.Button slot, UserLevelData data )
