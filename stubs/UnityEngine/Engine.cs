@@ -59,14 +59,14 @@ namespace UnityEngine
                 playingSources.Remove(s);
         }
 
-        // Advances playing animation states by the scaled frame time and playing sounds by the real one.
-        internal static void AdvancePlayback(float unscaledDelta)
+        // Advances playing animation states and sounds by the frame time.
+        internal static void AdvancePlayback(float delta)
         {
             foreach (Animation a in new List<Animation>(playingAnims))
-                if (!a.Advance(Time.deltaTime))
+                if (!a.Advance(delta))
                     playingAnims.Remove(a);
             foreach (AudioSource s in new List<AudioSource>(playingSources))
-                if (!s.Advance(unscaledDelta))
+                if (!s.Advance(delta))
                     playingSources.Remove(s);
         }
 

@@ -5,11 +5,10 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float timeScale { get; set; } = 1;
 
-        internal static void Advance(float unscaledDelta)
+        internal static void Advance(float delta)
         {
-            deltaTime = unscaledDelta * timeScale;
+            deltaTime = delta;
             time += deltaTime;
         }
 
@@ -17,7 +16,6 @@ namespace UnityEngine
         {
             time = 0;
             deltaTime = 0;
-            timeScale = 1;
         }
     }
 
@@ -73,11 +71,6 @@ namespace UnityEngine
         }
 
         public static void LogWarning(object message)
-        {
-            Log(message);
-        }
-
-        public static void LogError(object message)
         {
             Log(message);
         }

@@ -25,11 +25,6 @@ namespace sfx.lookup
 		private int _selection;
 		private int _last = -1;
 		
-		public SFXEvent(string asset, float pitch, float pitchVariance)
-			: this(new string[] { asset }, pitch, pitchVariance)
-		{
-		}
-		
 		public SFXEvent(string[] asset, float pitch, float pitchVariance)
 			: this(asset, pitch, pitchVariance, SELECT_RANDOM)
 		{
