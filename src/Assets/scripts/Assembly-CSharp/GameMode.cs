@@ -940,7 +940,7 @@ public class GameMode
 		user.TriggerPlayedLevelOne();
 		_level.StartSpawns(0);
 		_playing = true;
-		_paused = false;
+		_paused = !retry;
 		_music = _levelMusic;
 		DolevelTransitionOut(levelTransCircle);
 		
@@ -951,7 +951,6 @@ public class GameMode
 		else
 		{
 			//the level waits behind its card until play is clicked
-			_paused = true;
 			LevelEnter enter = new LevelEnter(_levelSelect);
 			enter.Show(data, world, bonus, index);
 			_dialogs.Add(enter);
@@ -1391,7 +1390,7 @@ public class GameMode
 	
 	private Vector3 GetLanePos(int lane, float percent)
 	{
-		return new Vector3(lane * 60 - 90, 50, Mathf.Lerp(Enemy.SPAWN_Z, Enemy.TARGET_Z, percent * percent));
+		return new Vector3(GetFacePos(lane).x, 50, Mathf.Lerp(Enemy.SPAWN_Z, Enemy.TARGET_Z, percent * percent));
 	}
 	
 	public void TimeOutPortal(Vector3 pos)
