@@ -222,7 +222,7 @@ namespace Tests
         {
             using (TestPlayer p = new TestPlayer())
             {
-                Play(p, 150, "1--- 1", "-2-- 1", "--3- 1", "---4 5");
+                GameMode mode = Play(p, 150, "1--- 1", "-2-- 1", "--3- 1", "---4 5");
                 p.Run("wait 2\ntap 294 455\nwait 1");
                 string paused = Screen(p);
                 Assert.Contains("text \"RETRY\"", paused);
@@ -243,6 +243,15 @@ namespace Tests
                 Assert.Contains("models/gui/interface/levelselect/planet_001.tga", select);
                 Assert.DoesNotContain("monster_r_p", select);
                 Assert.DoesNotContain("food_candy", select);
+
+                // the level select shows the switches as the pause left them, and one tap flips the music back on
+                p.Run("tap 45.1 336.4\nwait 2\ntap 160 210\nwait 3\ntap 294 455\nwait 1\ntap 60 100\ntap 120 100\ntap 160 185\nwait 3");
+                select = Screen(p);
+                Assert.Contains("sound_off.tga (30.0", select);
+                Assert.Contains("music_off.tga (290.0", select);
+                p.Run("tap 290 30\nwait 1");
+                Assert.Contains("music_on.tga (290.0", Screen(p));
+                Assert.True(mode.user.IsMusicOn());
             }
         }
 

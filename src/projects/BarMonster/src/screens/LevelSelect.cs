@@ -103,8 +103,6 @@ namespace game.screens
 			
 			_soundSwitch = (gui.Switch)_inter.GetChild( InterfaceLevelSelect.ENTITY_SOUND );
 			_musicSwitch = (gui.Switch)_inter.GetChild( InterfaceLevelSelect.ENTITY_MUSIC );
-			_soundSwitch.SetSelected( _mode.user.IsSoundOn() );
-			_musicSwitch.SetSelected( _mode.user.IsMusicOn() );
 			
 			_levelIndicator = _mode.poolMgr.GetFX( (int)PoolManager.FXCAT.LEVEL_INDICATOR, 0 );
 			
@@ -456,6 +454,8 @@ namespace game.screens
 			
 			_world = world;
 			_inter.Show();
+			_soundSwitch.SetSelected( _mode.user.IsSoundOn() );
+			_musicSwitch.SetSelected( _mode.user.IsMusicOn() );
 			_worldUnlocked = _world - 1 <= _mode.user.NumWorldsCompleted();
 			
 			_mode.GetUpdateMgr().StopTimedActions( _sequenceCategory );
