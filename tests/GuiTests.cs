@@ -86,6 +86,33 @@ public class GuiTests : IDisposable
 		text.SetValue("");
 		_mgr.Update();
 		Assert.DoesNotContain(Visible(), n => n.StartsWith("text "));
+
+		// a new string's mesh replaces the old one, which is let go
+		Mesh shown = text.GetGameObject().GetComponent<MeshFilter>().mesh;
+		text.SetValue("LEVEL 4");
+		_mgr.Update();
+		Assert.True(shown == null);
+	}
+
+	[Fact]
+	public void AVisualUnloadedTwiceLogsTheMissingReference()
+	{
+		StringWriter log = new StringWriter();
+		Engine.output = log;
+		Visual heart = (Visual)_mgr.GetEntity("models/gui/interface/common/heart.tga");
+		heart.UnloadAssets(_mgr);
+		heart.UnloadAssets(_mgr);
+		Assert.Contains("has no references to be decremented", log.ToString());
+	}
+
+	[Fact]
+	public void AMoveClipIsMadeForEachObjectsOwnDepth()
+	{
+		GameObject low = new GameObject("low"), high = new GameObject("high");
+		high.transform.localPosition = new Vector3(0, 5, 0);
+		_mgr.AddAnimToGO(low, (int)Manager.ANIM.MOVE_Z_FROM_520, 60, 455);
+		_mgr.AddAnimToGO(high, (int)Manager.ANIM.MOVE_Z_FROM_520, 60, 455);
+		Assert.NotSame(low.animation.clip, high.animation.clip);
 	}
 
 	[Fact]

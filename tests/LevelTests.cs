@@ -106,7 +106,14 @@ namespace Tests
             using (TestPlayer p = new TestPlayer())
             {
                 Play(p, 300, "1234 5", "4123 3", "1--- 3 LARGE", "--1- 3 LARGE");
-                p.Run("wait 3");
+                int frames = 1;
+                for (; frames < 90 && Score(p) != "400"; frames++)
+                    p.player.Frame();
+                p.player.Frame();
+                // a mouth that eats bounces down and back up
+                string z = Regex.Match(Screen(p), "monster_r_p\\(Clone\\) \\(-90\\.0, 0\\.0, ([0-9.]+)\\)").Groups[1].Value;
+                Assert.InRange(float.Parse(z, CultureInfo.InvariantCulture), 54f, 63.9f);
+                p.player.Wait(3 - frames * Player.GamePlayer.FRAME);
                 Assert.Equal("400", Score(p));
 
                 // faces one lane right: the yellow one wraps to the left end and the next row lines up

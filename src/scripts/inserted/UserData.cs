@@ -112,7 +112,7 @@ namespace game
 						return;
 					}
 				}
-				else
+				else if (!File.Exists(filePath))
 				{
 					return;
 				}
@@ -129,7 +129,7 @@ namespace game
 		{
 			try
 			{
-				StreamReader sr = new StreamReader(filePath);
+				using StreamReader sr = new StreamReader(filePath);
 				
 				int version = -1;
 				if (!ParseIntFromReader(sr, ref version))
@@ -162,7 +162,7 @@ namespace game
 		{
 			try
 			{
-				StreamReader sr = new StreamReader(filePath);
+				using StreamReader sr = new StreamReader(filePath);
 				
 				int version = -1;
 				if (!ParseIntFromReader(sr, ref version))

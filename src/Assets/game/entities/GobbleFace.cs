@@ -164,7 +164,7 @@ namespace game.entities
 					newPos = Vector3.Lerp(_moveStartPos, _wayPoint, lerpValue);
 					if (_moveUnder)
 					{
-						newPos.y = Mathf.Abs(lerpValue - 0.5f) * -20;
+						newPos.y = (0.5f - Mathf.Abs(lerpValue - 0.5f)) * -20;
 					}
 				}
 				moved = true;
@@ -209,6 +209,7 @@ namespace game.entities
 		{
 			OnAnimTrigger((int)ANIM.EAT);
 			_bounceTime = 0.15f;
+			_bounceStartTime = Time.time;
 			_bounceDist = -10;
 		}
 
@@ -216,6 +217,7 @@ namespace game.entities
 		{
 			OnAnimTrigger((int)ANIM.HURT);
 			_bounceTime = 0.5f;
+			_bounceStartTime = Time.time;
 		}
 
 		public void DoBounce(float delay)

@@ -1336,12 +1336,15 @@ public class GameMode
 		{
 			case (int)TuteFingerSpawn.TUTE_TEXT.MATCH_COLOR:
 				_hud.SetLevelText("MATCH THE COLORS!");
+				_levelTextTime = 0;
 				break;
 			case (int)TuteFingerSpawn.TUTE_TEXT.BUBBLE_FIRE:
 				_hud.SetLevelText("TAP TO BUBBLE THE FIRE!");
+				_levelTextTime = 0;
 				break;
 			case (int)TuteFingerSpawn.TUTE_TEXT.SMASH_PIG:
 				_hud.SetLevelText("BUBBLE THE PIGGY!");
+				_levelTextTime = 0;
 				break;
 		}
 	}

@@ -271,7 +271,7 @@ namespace gui
       if (_time <= 0f)
         _time = 0f;
 
-      _elasticOffset = Vector3.Lerp(_elasticOffsetTarget, _elasticOffsetStart, _tweenFunc.Invoke(_time / _timeStart));
+      _elasticOffset = Vector3.Lerp(_elasticOffsetStart, _elasticOffsetTarget, _tweenFunc.Invoke(1f - _time / _timeStart));
       UpdatePos();
 
       return _time <= 0f;

@@ -56,9 +56,9 @@ namespace gui
         switch (tokens[0])
         {
           case "class":
-            if (tokens[1] != "Interface")
+            if (tokens.Count < 2 || tokens[1] != "Interface")
             {
-              Debug.Log("Error! class (" + tokens[1] + ") attempted to load as an 'Interface'. gui.Interface->Load()");
+              Debug.Log("Error! class (" + line + ") attempted to load as an 'Interface'. gui.Interface->Load()");
               return false;
             }
           continue;
@@ -88,6 +88,12 @@ namespace gui
             if (!int.TryParse(tokens[0], out id))
             {
               Debug.Log("(" + line + ") <--- Error! The first parameter 'id' has to be an integer! gui.Interface->Load()");
+              return false;
+            }
+
+            if (_entityData.ContainsKey(id))
+            {
+              Debug.Log("(" + line + ") <--- Error! The id is already used in this layout. gui.Interface->Load()");
               return false;
             }
 

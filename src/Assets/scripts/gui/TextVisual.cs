@@ -92,6 +92,7 @@ namespace gui
       m.vertices = verts;
       m.uv = uvs;
       m.triangles = tris;
+      UnityEngine.Object.Destroy(_go.GetComponent<MeshFilter>().mesh);
       _go.GetComponent<MeshFilter>().mesh = m;
 
       _shownText = _text;

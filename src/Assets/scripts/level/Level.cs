@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 using game;
@@ -81,7 +82,7 @@ namespace game.level
 				int time1 = ((int)time) * bpm;
 				int spawnedTime = 0;
 				
-				if (_waves.Count == 0) {
+				if (!_waves.Exists (e => e.weight > 0 && e.wave.length > 0)) {
 					Debug.Log ("Error! game.level.Pattern->StartSpawns() - there are no waves to spawn from!");
 					return;
 				}
@@ -206,6 +207,10 @@ namespace game.level
 				}
 
 				if (tokens.Length >= 3) {
+					if (tokens.Length == 3 && Array.IndexOf (new string[] { "BIGBOMB", "SPAWNER", "BOSS", "DARKNESS", "TELEPORTERS", "TUTORIAL" }, tokens [2]) >= 0) {
+						Debug.Log ("Error! game.level.Wave->AddSpawn() - tokens[3] is missing for enemytype (" + tokens [2] + "), in wave (" + id + ")");
+						return false;
+					}
 					switch (tokens [2]) {
 					    case "N":
 						    type = (int)Spawn.TYPE.N;
@@ -292,6 +297,7 @@ namespace game.level
 				length += osp.delay;
 			} else {
 				Debug.Log ("Error! game.level.Wave->AddSpawn() - incorrect number of tokens (" + tokens.Length + ") in wave (" + id + ")");
+				return false;
 			}
 
 			return true;
@@ -500,11 +506,13 @@ namespace game.level
 
 			string[] theWaveTokens = theWave.Split (',');
 			if (theWaveTokens.Length == 2) {
-				if (!float.TryParse (theWaveTokens [0], out bluePos)) {
+				if (!float.TryParse (theWaveTokens [0], NumberStyles.Float, CultureInfo.InvariantCulture, out bluePos)) {
 					Debug.Log ("(" + theWave + ") Error! 1st paramater 'bluePos' not formatted correctly. game.level.TeleportersSpawn->SetData()");
+					bluePos = 100f;
 				}
-				if (!float.TryParse (theWaveTokens [1], out orangePos)) {
+				if (!float.TryParse (theWaveTokens [1], NumberStyles.Float, CultureInfo.InvariantCulture, out orangePos)) {
 					Debug.Log ("(" + theWave + ") Error! 1st paramater 'orangePos' not formatted correctly. game.level.TeleportersSpawn->SetData()");
+					orangePos = 100f;
 				}
 			} else {
 				Debug.Log ("(" + theWave + ") Error! incorrect number of tokens, expected exactly 2; 'bluePos,orangePos'. game.level.TeleportersSpawn->SetData()");

@@ -52,7 +52,7 @@ namespace game.screens
 			base.SetPos(pos);
 			
 			if(_helpImage != null)
-				_helpImage.SetPos(new Vector3(160f,_inter.GetPos().y+50f,250f));
+				_helpImage.SetPos(new Vector3(160f,_inter.GetPos().y+50f,150f));
 		}
 		
 		private void OnOkClick()

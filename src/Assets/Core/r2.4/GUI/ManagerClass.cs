@@ -376,8 +376,6 @@ namespace gui
         {
             if (!_objRefCount.ContainsKey(mId))
             {
-                m = null;
-                int test = m.GetInstanceID();
                 Debug.Log("Error! gui.Manager->UnloadMaterialByInstId() - mId (" + mId + ") has no references to be decremented in the dictionary!");
                 return;
             }
@@ -624,11 +622,12 @@ namespace gui
         {
             AnimationClip ac = null;
 
-            if (!_anims.TryGetValue(new Vector3(type, width, height), out ac))
+            //move clips hold the object's own depth, so they are made for each object
+            if (type == (int)ANIM.MOVE_Z_FROM_520 || type == (int)ANIM.MOVE_Z_TO_520 || !_anims.TryGetValue(new Vector3(type, width, height), out ac))
             {
                 ac = CreateAnimClip(go, type, width, height);
 
-                _anims.Add(new Vector3(type, width, height), ac);
+                _anims[new Vector3(type, width, height)] = ac;
             }
 
             return ac;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 using game.level;
 using game.entities.enemy.action;
 using update;
@@ -508,7 +509,7 @@ namespace game.entities.enemy
 				lagTime = 2600f;
 				if(s.wave!=null)
 				{
-					if(!float.TryParse(s.wave, out waveTime))
+					if(!float.TryParse(s.wave, NumberStyles.Float, CultureInfo.InvariantCulture, out waveTime))
 					{
 						lagTime = 2600f;
 						Debug.Log("Error! game.entities.Enemy->Init() - s.wave ("+s.wave+") has to be a float for STAR position!");

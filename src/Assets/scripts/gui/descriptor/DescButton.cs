@@ -23,7 +23,7 @@ namespace gui.descriptor
           return true;
 
         case "state":
-          if (tokens.Count < 2)
+          if (tokens.Count < 2 || _stateData.ContainsKey(tokens[1]))
             return false;
           _state = new State();
           _stateData.Add(tokens[1], _state);

@@ -17,9 +17,9 @@ namespace gui.descriptor
         switch (tokens[0])
         {
           case "class":
-            if (tokens[1] != GetType().Name)
+            if (tokens.Count < 2 || tokens[1] != GetType().Name)
             {
-              Debug.Log("Error! class (" + tokens[1] + ") attempted to load as a '" + GetType().Name + "'. gui.descriptor.Descriptor->Load()");
+              Debug.Log("Error! class (" + line + ") attempted to load as a '" + GetType().Name + "'. gui.descriptor.Descriptor->Load()");
               return false;
             }
           continue;

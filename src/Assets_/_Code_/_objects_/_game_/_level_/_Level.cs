@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -202,7 +203,7 @@ namespace game.level
 						if(split.Length >= 3)
 						{
 							float patTime;
-							if(!float.TryParse(split[2], out patTime))
+							if(!float.TryParse(split[2], NumberStyles.Float, CultureInfo.InvariantCulture, out patTime))
 							{
 								Debug.Log("Error! time (" + split[2] + ") did not parse correctly on level.");
 								patTime = 1.0F;
