@@ -622,12 +622,17 @@ namespace gui
         {
             AnimationClip ac = null;
 
-            //move clips hold the object's own depth, so they are made for each object
-            if (type == (int)ANIM.MOVE_Z_FROM_520 || type == (int)ANIM.MOVE_Z_TO_520 || !_anims.TryGetValue(new Vector3(type, width, height), out ac))
+            //move clips hold the object's own depth, so they are made for each object and not cached
+            if (type == (int)ANIM.MOVE_Z_FROM_520 || type == (int)ANIM.MOVE_Z_TO_520)
+            {
+                return CreateAnimClip(go, type, width, height);
+            }
+
+            if (!_anims.TryGetValue(new Vector3(type, width, height), out ac))
             {
                 ac = CreateAnimClip(go, type, width, height);
 
-                _anims[new Vector3(type, width, height)] = ac;
+                _anims.Add(new Vector3(type, width, height), ac);
             }
 
             return ac;
