@@ -564,18 +564,18 @@ public class GameMode
 		_updateMgr.AddTimedAction(then, t, _transitionCat);
 	}
 	
-	public void DolevelTransitionOut(Visual trans)
+	public void DoLevelTransitionOut(Visual trans)
 	{
-		DolevelTransitionOut(trans, SCREEN_CENTRE);
+		DoLevelTransitionOut(trans, SCREEN_CENTRE);
 	}
 	
-	public void DolevelTransitionOut(Visual trans, Vector3 pos)
+	public void DoLevelTransitionOut(Visual trans, Vector3 pos)
 	{
 		float t = PlayTransition(trans, pos, trans == levelTransCircle ? Manager.ANIM.LVL_TRANS_ZOOM_OUT : Manager.ANIM.LVL_TRANS_FADE_OUT);
 		_updateMgr.AddTimedAction(new TimedAction(trans.Hide), t, _transitionCat);
 	}
 	
-	public void DolevelTransitionOutInstant()
+	public void DoLevelTransitionOutInstant()
 	{
 		_updateMgr.StopTimedActions(_transitionCat);
 		levelTransCircle.Hide();
@@ -584,7 +584,7 @@ public class GameMode
 	
 	private float PlayTransition(Visual trans, Vector3 pos, Manager.ANIM clip)
 	{
-		DolevelTransitionOutInstant();
+		DoLevelTransitionOutInstant();
 		trans.SetPos(pos);
 		trans.Show();
 		return trans.PlayAnim(GetGUIManager().GetClipName((int)clip));
@@ -942,7 +942,7 @@ public class GameMode
 		_playing = true;
 		_paused = !retry;
 		_music = _levelMusic;
-		DolevelTransitionOut(levelTransCircle);
+		DoLevelTransitionOut(levelTransCircle);
 		
 		if (retry)
 		{

@@ -60,7 +60,7 @@ namespace gui
 
         protected override void OnSetDataComplete()
         {
-            string id = _desc.bg.s;
+            string id = _desc.bg.url;
             Visual visual = (Visual)_mgr.GetEntity(id.Replace("[]", _value));
             visual.SetSize(_size);
             _visualData.Add(_desc.bg.id, visual);
@@ -69,7 +69,7 @@ namespace gui
 
             if (_desc.fill != null)
             {
-                id = _desc.fill.s;
+                id = _desc.fill.url;
                 visual = (Visual)_mgr.GetEntity(id.Replace("[]", _value));
                 visual.SetSize(_size);
                 visual.SetPos(new UnityEngine.Vector3(0, 1, 0));
@@ -80,7 +80,7 @@ namespace gui
 
             if (_desc.marker != null)
             {
-                id = _desc.marker.s;
+                id = _desc.marker.url;
                 visual = (Visual)_mgr.GetEntity(id.Replace("[]", _value));
                 visual.SetSizeToHalfTexSize();
                 visual.SetPos(new UnityEngine.Vector3(0, 2, 0));

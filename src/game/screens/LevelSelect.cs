@@ -236,7 +236,7 @@ namespace game.screens
 				{
 					Vector3 pos = GetAdjustedSlotPos( level - 1, bonus );
 					pos.y = 700;
-					_mode.DolevelTransitionOut( _mode.levelTransCircle, pos );
+					_mode.DoLevelTransitionOut( _mode.levelTransCircle, pos );
 					int index = level - 1;
 					if (bonus)
 					{
@@ -316,14 +316,14 @@ namespace game.screens
 				}
 				else
 				{
-					_mode.DolevelTransitionOut( _mode.levelTransSolid );
+					_mode.DoLevelTransitionOut( _mode.levelTransSolid );
 					_mode.StartMusic();
 				}
 			}
 			else
 			{
 				//do the first time animation
-				_mode.DolevelTransitionOut( _mode.levelTransSolid );
+				_mode.DoLevelTransitionOut( _mode.levelTransSolid );
 				AddTA( new TimedAction( new Action<Vector3, int, int, int, string>( _mode.PlayAnimFX ), Vector3.zero, 20, 0, (int)GameMode.WorldOrder.MENUS, "boss_levelselect_fly_in" ), 0.5f);
 				AddTA( new TimedAction( new Func<SFXEvent, float, Channel>( _mode.PlaySFX ), _mode.flyIntoPlanetSFX, 0.12f), 0.5f);
 				AddTA( new TimedAction( new Func<SFXEvent, float, Channel>( _mode.PlaySFX ), _mode.evilLaughPlanetSFX, 0.12f), 1.5f);
@@ -560,7 +560,7 @@ namespace game.screens
 			{
 				_planet.GetVisual( InterfaceLevelSelect.VIS_LOCK ).Hide();
 			}
-			float animTime = Mathf.Max( 300 / _planet.lastFlickVelocty * 0.3f, 0.15f ); //experimented a bit with these numbers
+			float animTime = Mathf.Max( 300 / _planet.lastFlickVelocity * 0.3f, 0.15f ); //experimented a bit with these numbers
 			_mode.GetUpdateMgr().StopTimedActions( _planetAnimSequence );
 			AnimDoShow( _planet.lastDragDelta.x < 0 ? 1 : -1, animTime );
 			PlanetAnimShowVisuals();

@@ -150,7 +150,7 @@ namespace game.screens
                 _mode.UnloadMainMenuAssets();
 
                 _mode.ShowIntroComic();
-                _mode.DolevelTransitionOutInstant();
+                _mode.DoLevelTransitionOutInstant();
                 _mode.HideMain();
             }
         }

@@ -90,7 +90,7 @@ namespace gui
     {
       for (int i = 0; i < _desc._visuals.Count; i++)
       {
-        string uri = _desc._visuals[i].s;
+        string uri = _desc._visuals[i].url;
         Visual vis = (Visual)_mgr.GetEntity(uri.Replace("[]", _value));
         vis.SetButtonEntryData(_desc._visuals[i].line);
         vis.SetValue(_value);

@@ -27,7 +27,7 @@ namespace gui
     private Vector3 _dragStart;
     private Queue<VectorTime> _drags = new Queue<VectorTime>();
 
-    public float lastFlickVelocty;
+    public float lastFlickVelocity;
     public Vector3 lastDragDelta = Vector3.zero;
 
     private float _time;
@@ -164,8 +164,8 @@ namespace gui
           lastDragDelta = hitPoint - _drags.Peek().v;
           lastDragDelta = Vec3.Mul(lastDragDelta, _elasticity);
           float dragTime = Time.time - _drags.Peek().t;
-          lastFlickVelocty = lastDragDelta.magnitude / dragTime;
-          if (lastFlickVelocty > FLICK_VELOCITY)
+          lastFlickVelocity = lastDragDelta.magnitude / dragTime;
+          if (lastFlickVelocity > FLICK_VELOCITY)
             OnAction((int)ACTION.CLICK);
           else
             OnAction((int)ACTION.LEAVE);

@@ -53,7 +53,7 @@ namespace gui.descriptor
       if (tokens.Count < 3 || !int.TryParse(tokens[1], out ve.id))
         return null;
 
-      ve.s = tokens[2];
+      ve.url = tokens[2];
       ve.line = tokens;
       return ve;
     }

@@ -5,7 +5,7 @@ namespace gui.descriptor
   public class VisualEntry
   {
     public int id;
-    public string s;
+    public string url;
     public List<string> line;
   }
 }
