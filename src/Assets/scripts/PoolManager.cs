@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using game.entities;
 using game.entities.enemy;
+using game.level;
 using gui;
 using gui.fx;
 using gui.update;
@@ -98,85 +99,85 @@ public class PoolManager {
 	
 	// Makes fx pools with corresponding key values
 	private void CreateFXPools() {
-		_fxData.Add(new Vector2((float)FXCAT.TONGUE, 		(float)0), 	 CreateFXQ("models/wheel/fx/vfx_burst_bubble_p.prefab", 	(int)FXCAT.TONGUE, 					0, 60));
+		_fxData.Add(new Vector2((float)FXCAT.TONGUE, 		0), 	 CreateFXQ("models/wheel/fx/vfx_burst_bubble_p.prefab", 	(int)FXCAT.TONGUE, 					0, 60));
 		_fxData.Add(new Vector2((float)FXCAT.TEXT, 			(float)FXTXT.GREAT),
 															 CreateFXQ("models/gui/interface/level/streak_reward_holder_great.prefab", (int)FXCAT.TEXT, (int)FXTXT.GREAT,				1));
 		_fxData.Add(new Vector2((float)FXCAT.TEXT, 			(float)FXTXT.GO),
 															 CreateFXQ("models/gui/interface/level/streak_reward_holder_go.prefab",	(int)FXCAT.TEXT, (int)FXTXT.GO,						1));
 		_fxData.Add(new Vector2((float)FXCAT.TEXT, 			(float)FXTXT.YOUWIN),	
 															 CreateFXQ("models/gui/interface/level/streak_reward_holder_youwin.prefab",	(int)FXCAT.TEXT, (int)FXTXT.YOUWIN,				1));
-		_fxData.Add(new Vector2((float)FXCAT.SMOKE, 		(float)0),	 CreateFXQ("models/enemies/fx/vfx_smoke_p.prefab", 	(int)FXCAT.SMOKE,	0, 20));
-		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			(float)0),	 CreateFXQ("models/enemies/fx/vfx_foodblend_red_p.prefab", (int)FXCAT.COMBINE, 	0, 10));
-		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			(float)1),	 CreateFXQ("models/enemies/fx/vfx_foodblend_green_p.prefab", (int)FXCAT.COMBINE, 	1, 10));
-		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			(float)2),	 CreateFXQ("models/enemies/fx/vfx_foodblend_blue_p.prefab", (int)FXCAT.COMBINE, 	2, 10));
-		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			(float)3),	 CreateFXQ("models/enemies/fx/vfx_foodblend_yellow_p.prefab", (int)FXCAT.COMBINE, 	3, 30));
-		_fxData.Add(new Vector2((float)FXCAT.COMBINEBAD, 	(float)0),	 CreateFXQ("models/enemies/fx/vfx_foodblend_bad_p.prefab", 	(int)FXCAT.COMBINEBAD, 	0, 20));
-		_fxData.Add(new Vector2((float)FXCAT.EXPLODE, 		(float)0),	 CreateFXQ("models/enemies/fx/vfx_explosion_p.prefab", 	(int)FXCAT.EXPLODE, 	0, 10));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			(float)0),	 CreateFXQ("models/wheel/fx/eat_vfx_r_p.prefab", 	(int)FXCAT.EAT_CORRECT, 0, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			(float)1),	 CreateFXQ("models/wheel/fx/eat_vfx_g_p.prefab", 	(int)FXCAT.EAT_CORRECT, 1, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			(float)2),	 CreateFXQ("models/wheel/fx/eat_vfx_b_p.prefab", 	(int)FXCAT.EAT_CORRECT, 2, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			(float)3),	 CreateFXQ("models/wheel/fx/eat_vfx_y_p.prefab", 	(int)FXCAT.EAT_CORRECT, 3, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG, 	(float)0),	 CreateFXQ("models/wheel/fx/monster_eat_wrong.prefab", (int)FXCAT.EAT_WRONG, 	0, 8, 		0));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_FIRE, 		(float)0),	 CreateFXQ("models/wheel/fx/monster_eat_fire.prefab", 	(int)FXCAT.EAT_WRONG_FIRE,   0, 8));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		(float)0),	 CreateFXQ("models/wheel/fx/donut_miss_r.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 0, 4));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		(float)1),	 CreateFXQ("models/wheel/fx/donut_miss_g.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 1, 4));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		(float)2),	 CreateFXQ("models/wheel/fx/donut_miss_b.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 2, 4));
-		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		(float)3),	 CreateFXQ("models/wheel/fx/donut_miss_y.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 3, 4));
+		_fxData.Add(new Vector2((float)FXCAT.SMOKE, 		0),	 CreateFXQ("models/enemies/fx/vfx_smoke_p.prefab", 	(int)FXCAT.SMOKE,	0, 20));
+		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			0),	 CreateFXQ("models/enemies/fx/vfx_foodblend_red_p.prefab", (int)FXCAT.COMBINE, 	0, 10));
+		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			1),	 CreateFXQ("models/enemies/fx/vfx_foodblend_green_p.prefab", (int)FXCAT.COMBINE, 	1, 10));
+		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			2),	 CreateFXQ("models/enemies/fx/vfx_foodblend_blue_p.prefab", (int)FXCAT.COMBINE, 	2, 10));
+		_fxData.Add(new Vector2((float)FXCAT.COMBINE, 			3),	 CreateFXQ("models/enemies/fx/vfx_foodblend_yellow_p.prefab", (int)FXCAT.COMBINE, 	3, 30));
+		_fxData.Add(new Vector2((float)FXCAT.COMBINEBAD, 	0),	 CreateFXQ("models/enemies/fx/vfx_foodblend_bad_p.prefab", 	(int)FXCAT.COMBINEBAD, 	0, 20));
+		_fxData.Add(new Vector2((float)FXCAT.EXPLODE, 		0),	 CreateFXQ("models/enemies/fx/vfx_explosion_p.prefab", 	(int)FXCAT.EXPLODE, 	0, 10));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			0),	 CreateFXQ("models/wheel/fx/eat_vfx_r_p.prefab", 	(int)FXCAT.EAT_CORRECT, 0, 5, 0));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			1),	 CreateFXQ("models/wheel/fx/eat_vfx_g_p.prefab", 	(int)FXCAT.EAT_CORRECT, 1, 5, 0));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			2),	 CreateFXQ("models/wheel/fx/eat_vfx_b_p.prefab", 	(int)FXCAT.EAT_CORRECT, 2, 5, 0));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_CORRECT, 			3),	 CreateFXQ("models/wheel/fx/eat_vfx_y_p.prefab", 	(int)FXCAT.EAT_CORRECT, 3, 5, 0));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG, 	0),	 CreateFXQ("models/wheel/fx/monster_eat_wrong.prefab", (int)FXCAT.EAT_WRONG, 	0, 8, 		0));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_FIRE, 		0),	 CreateFXQ("models/wheel/fx/monster_eat_fire.prefab", 	(int)FXCAT.EAT_WRONG_FIRE,   0, 8));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		0),	 CreateFXQ("models/wheel/fx/donut_miss_r.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 0, 4));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		1),	 CreateFXQ("models/wheel/fx/donut_miss_g.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 1, 4));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		2),	 CreateFXQ("models/wheel/fx/donut_miss_b.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 2, 4));
+		_fxData.Add(new Vector2((float)FXCAT.EAT_WRONG_DONUT, 		3),	 CreateFXQ("models/wheel/fx/donut_miss_y.prefab", 	(int)FXCAT.EAT_WRONG_DONUT, 3, 4));
 		_fxData.Add(new Vector2((float)FXCAT.DARKNESS, 		(float)FXDKNS.EASY),	 CreateFXQ("models/level/vfx_fog_easy_p.prefab",   (int)FXCAT.DARKNESS,    (int)FXDKNS.EASY, 1, 0));
-		_fxData.Add(new Vector2((float)FXCAT.TELEPORTERS,  	(float)1),				 CreateFXQ("models/level/prop_portal_001.prefab",  (int)FXCAT.TELEPORTERS, 1, 1, 0));
-		_fxData.Add(new Vector2((float)FXCAT.TELEPORTERS,  	(float)2),				 CreateFXQ("models/level/prop_portal_002.prefab",  (int)FXCAT.TELEPORTERS, 2, 1, 0));
-		_fxData.Add(new Vector2((float)FXCAT.BOSS_GATE_OPEN,  	(float)0),				 CreateFXQ("models/enemies/fx/boss_gate_open_vfx_p.prefab",  (int)FXCAT.BOSS_GATE_OPEN, 0, 3, 0));
-		_fxData.Add(new Vector2((float)FXCAT.COIN_BOUNCE,  	(float)0),				 CreateFXQ("models/powerups/coin_p.prefab",  (int)FXCAT.COIN_BOUNCE, 0, 30));
-		_fxData.Add(new Vector2((float)FXCAT.CUPCAKE_OPEN,  	(float)0),				 CreateFXQ("models/enemies/prop_cupcake_holder_anim_p.prefab",  (int)FXCAT.CUPCAKE_OPEN, 0, 3, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CUPCAKE_SPIN,  	(float)0),				 CreateFXQ("models/enemies/mac_holder_gameobject_p.prefab",  (int)FXCAT.CUPCAKE_SPIN, 0, 3, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CUPCAKE_OUT,  	(float)0),				 CreateFXQ("models/enemies/prop_cupcake_holder_anim_p.prefab",  (int)FXCAT.CUPCAKE_OUT, 0, 3, 0));
-		_fxData.Add(new Vector2((float)FXCAT.MAC_SPAWN,  	(float)0),				 CreateFXQ("models/enemies/mac_spawn_core_vfx_p.prefab",  (int)FXCAT.MAC_SPAWN, 0, 3, 0));
-		_fxData.Add(new Vector2((float)FXCAT.LEVELSELECT_BOSS_FLY, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.TELEPORTERS,  	(float)TeleportersSpawn.TP_COLOR.BLUE),				 CreateFXQ("models/level/prop_portal_001.prefab",  (int)FXCAT.TELEPORTERS, (int)TeleportersSpawn.TP_COLOR.BLUE, 1, 0));
+		_fxData.Add(new Vector2((float)FXCAT.TELEPORTERS,  	(float)TeleportersSpawn.TP_COLOR.ORANGE),				 CreateFXQ("models/level/prop_portal_002.prefab",  (int)FXCAT.TELEPORTERS, (int)TeleportersSpawn.TP_COLOR.ORANGE, 1, 0));
+		_fxData.Add(new Vector2((float)FXCAT.BOSS_GATE_OPEN,  	0),				 CreateFXQ("models/enemies/fx/boss_gate_open_vfx_p.prefab",  (int)FXCAT.BOSS_GATE_OPEN, 0, 3, 0));
+		_fxData.Add(new Vector2((float)FXCAT.COIN_BOUNCE,  	0),				 CreateFXQ("models/powerups/coin_p.prefab",  (int)FXCAT.COIN_BOUNCE, 0, 30));
+		_fxData.Add(new Vector2((float)FXCAT.CUPCAKE_OPEN,  	0),				 CreateFXQ("models/enemies/prop_cupcake_holder_anim_p.prefab",  (int)FXCAT.CUPCAKE_OPEN, 0, 3, 0));
+		_fxData.Add(new Vector2((float)FXCAT.CUPCAKE_SPIN,  	0),				 CreateFXQ("models/enemies/mac_holder_gameobject_p.prefab",  (int)FXCAT.CUPCAKE_SPIN, 0, 3, 0));
+		_fxData.Add(new Vector2((float)FXCAT.CUPCAKE_OUT,  	0),				 CreateFXQ("models/enemies/prop_cupcake_holder_anim_p.prefab",  (int)FXCAT.CUPCAKE_OUT, 0, 3, 0));
+		_fxData.Add(new Vector2((float)FXCAT.MAC_SPAWN,  	0),				 CreateFXQ("models/enemies/mac_spawn_core_vfx_p.prefab",  (int)FXCAT.MAC_SPAWN, 0, 3, 0));
+		_fxData.Add(new Vector2((float)FXCAT.LEVELSELECT_BOSS_FLY, 0),
 															 CreateFXQ("models/gui/interface/levelselect/enemy_boss_levelselect_p.prefab",  (int)FXCAT.LEVELSELECT_BOSS_FLY, 0, 1));
-		_fxData.Add(new Vector2((float)FXCAT.LEVEL_BOSS, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.LEVEL_BOSS, 0),
 															 CreateFXQ("models/gui/interface/level/enemy_boss_level_p.prefab",  (int)FXCAT.LEVEL_BOSS, 0, 1));
-		_fxData.Add(new Vector2((float)FXCAT.BOSS_DIZZY_STARS, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.BOSS_DIZZY_STARS, 0),
 															 CreateFXQ("models/enemies/boss_headspin_root_p.prefab",  (int)FXCAT.BOSS_DIZZY_STARS, 0, 1, 0));
-		_fxData.Add(new Vector2((float)FXCAT.LEVEL_INTRO_TEXT, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.LEVEL_INTRO_TEXT, 0),
 															 CreateFXQ("models/gui/interface/level/level_intro_text_holder_p.prefab",  (int)FXCAT.LEVEL_INTRO_TEXT, 0, 1));
-		_fxData.Add(new Vector2((float)FXCAT.HEART_BOUNCE, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.HEART_BOUNCE, 0),
 															 CreateFXQ("models/powerups/heart_bounce_001_p.prefab", (int)FXCAT.HEART_BOUNCE, 0, 5));
-		_fxData.Add(new Vector2((float)FXCAT._1UP_BOUNCE, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT._1UP_BOUNCE, 0),
 															 CreateFXQ("models/powerups/1_up_gameobject_p.prefab", (int)FXCAT._1UP_BOUNCE, 0,  5));
-		_fxData.Add(new Vector2((float)FXCAT.HEART_UI, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.HEART_UI, 0),
 															 CreateFXQ("models/powerups/heart_001_p.prefab", (int)FXCAT.HEART_UI, 0, 5));
-		_fxData.Add(new Vector2((float)FXCAT.HEART_BREAK, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.HEART_BREAK, 0),
 															 CreateFXQ("models/powerups/heart_broken_001.prefab", (int)FXCAT.HEART_BREAK, 0, 5));
-		_fxData.Add(new Vector2((float)FXCAT.HEART_PULSE, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.HEART_PULSE, 0),
 															 CreateFXQ("models/gui/interface/endoflevel/fx/heart_palse_p.prefab", (int)FXCAT.HEART_PULSE, 0, 5));
-		_fxData.Add(new Vector2((float)FXCAT.HEART_FLY, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.HEART_FLY, 0),
 															 CreateFXQ("models/gui/interface/endoflevel/heart_move_container_p.prefab", (int)FXCAT.HEART_FLY, 0, 3));
-		_fxData.Add(new Vector2((float)FXCAT.STAR_EXPLODE_VFX, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.STAR_EXPLODE_VFX, 0),
 															 CreateFXQ("models/gui/interface/endoflevel/fx/star_spark_endoflevel_p.prefab", (int)FXCAT.STAR_EXPLODE_VFX, 0, 6));
-		_fxData.Add(new Vector2((float)FXCAT.STAR_GLITTER_VFX, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.STAR_GLITTER_VFX, 0),
 															 CreateFXQ("models/gui/interface/endoflevel/fx/star_glitter_endoflevel_p.prefab", (int)FXCAT.STAR_GLITTER_VFX, 0, 6));
-		_fxData.Add(new Vector2((float)FXCAT.PIG_EXPLODE, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.PIG_EXPLODE, 0),
 															 CreateFXQ("models/level/unlock_level_y.prefab", (int)FXCAT.PIG_EXPLODE, 0, 8));
-		_fxData.Add(new Vector2((float)FXCAT.STAR_OUT, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.STAR_OUT, 0),
 															 CreateFXQ("models/enemies/prop_piggy_p.prefab", (int)FXCAT.STAR_OUT, 0, 8, 0));
-		_fxData.Add(new Vector2((float)FXCAT.LEVEL_UNLOCK, (float)0),	
+		_fxData.Add(new Vector2((float)FXCAT.LEVEL_UNLOCK, 0),	
 															CreateFXQ("models/level/unlock_level.prefab", (int)FXCAT.LEVEL_UNLOCK, 0, 5));
-		_fxData.Add(new Vector2((float)FXCAT.WORLD_UNLOCK, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.WORLD_UNLOCK, 0),
 															 CreateFXQ("models/level/unlock_world.prefab", (int)FXCAT.WORLD_UNLOCK, 0, 5));
-		_fxData.Add(new Vector2((float)FXCAT.SAVE_ME_SWIPE, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.SAVE_ME_SWIPE, 0),
 															 CreateFXQ("models/powerups/screen_swipe_p.prefab", (int)FXCAT.SAVE_ME_SWIPE, 0, 3));
-		_fxData.Add(new Vector2((float)FXCAT.ITEM_CLEARED, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.ITEM_CLEARED, 0),
 															 CreateFXQ("models/powerups/screen_item_clear_vfx.prefab", (int)FXCAT.ITEM_CLEARED, 0, 60));
-		_fxData.Add(new Vector2((float)FXCAT.RAINBOW_BURST, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.RAINBOW_BURST, 0),
 															 CreateFXQ("models/level/rainbow_burst_b.prefab", (int)FXCAT.RAINBOW_BURST, 0, 3));
-		_fxData.Add(new Vector2((float)FXCAT.TP_IN, 	(float)1),
-															 CreateFXQ("models/level/vfx_porthole_core_blue_in_p.prefab", 	(int)FXCAT.TP_IN, 1, 20));
-		_fxData.Add(new Vector2((float)FXCAT.TP_OUT,	(float)1),
-															 CreateFXQ("models/level/vfx_porthole_core_blue_out_p.prefab",	(int)FXCAT.TP_OUT, 1, 20));
-		_fxData.Add(new Vector2((float)FXCAT.TP_IN, 	(float)2),
-															 CreateFXQ("models/level/vfx_porthole_core_yellow_in_p.prefab", (int)FXCAT.TP_IN, 2, 20));
-		_fxData.Add(new Vector2((float)FXCAT.TP_OUT,	(float)2),
-															 CreateFXQ("models/level/vfx_porthole_core_yellow_out_p.prefab",(int)FXCAT.TP_OUT, 2, 20));
+		_fxData.Add(new Vector2((float)FXCAT.TP_IN, 	(float)TeleportersSpawn.TP_COLOR.BLUE),
+															 CreateFXQ("models/level/vfx_porthole_core_blue_in_p.prefab", 	(int)FXCAT.TP_IN, (int)TeleportersSpawn.TP_COLOR.BLUE, 20));
+		_fxData.Add(new Vector2((float)FXCAT.TP_OUT,	(float)TeleportersSpawn.TP_COLOR.BLUE),
+															 CreateFXQ("models/level/vfx_porthole_core_blue_out_p.prefab",	(int)FXCAT.TP_OUT, (int)TeleportersSpawn.TP_COLOR.BLUE, 20));
+		_fxData.Add(new Vector2((float)FXCAT.TP_IN, 	(float)TeleportersSpawn.TP_COLOR.ORANGE),
+															 CreateFXQ("models/level/vfx_porthole_core_yellow_in_p.prefab", (int)FXCAT.TP_IN, (int)TeleportersSpawn.TP_COLOR.ORANGE, 20));
+		_fxData.Add(new Vector2((float)FXCAT.TP_OUT,	(float)TeleportersSpawn.TP_COLOR.ORANGE),
+															 CreateFXQ("models/level/vfx_porthole_core_yellow_out_p.prefab",(int)FXCAT.TP_OUT, (int)TeleportersSpawn.TP_COLOR.ORANGE, 20));
 		_fxData.Add(new Vector2((float)FXCAT.HIT_FX,	(float)HITFX.BOMB),
 															 CreateFXQ("models/enemies/fx/vfx_bomb_hit_up.prefab", 			(int)FXCAT.HIT_FX, (int)HITFX.BOMB, 30));
 		_fxData.Add(new Vector2((float)FXCAT.HIT_FX,	(float)HITFX.MEGABOMB),
@@ -185,65 +186,65 @@ public class PoolManager {
 															 CreateFXQ("models/enemies/fx/vfx_boss_head_star.prefab",		(int)FXCAT.HIT_FX, (int)HITFX.BOSS_HEAD, 30));
 		_fxData.Add(new Vector2((float)FXCAT.HIT_FX,	(float)HITFX.PIG),
 															 CreateFXQ("models/enemies/fx/vfx_pig_hit_up.prefab",		(int)FXCAT.HIT_FX, (int)HITFX.PIG, 40));
-		_fxData.Add(new Vector2((float)FXCAT.GHOST_REVEAL, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.GHOST_REVEAL, 0),
 															 CreateFXQ("models/enemies/fx/paper_bag_burst_p.prefab", (int)FXCAT.GHOST_REVEAL, 0, 20));
-		_fxData.Add(new Vector2((float)FXCAT.BOSS_ANIM, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.BOSS_ANIM, 0),
 															 CreateFXQ("models/enemies/enemy_boss_p.prefab", (int)FXCAT.BOSS_ANIM, 0, 3, 0));
-		_fxData.Add(new Vector2((float)FXCAT.BOSS_DEATH, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.BOSS_DEATH, 0),
 															 CreateFXQ("models/enemies/enemy_boss_death_p.prefab", (int)FXCAT.BOSS_DEATH, 0, 1, 0));
-		_fxData.Add(new Vector2((float)FXCAT.LEVEL_SELECT_BOSS_DEATH, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.LEVEL_SELECT_BOSS_DEATH, 0),
 															 CreateFXQ("models/enemies/enemy_boss_death_p.prefab", (int)FXCAT.LEVEL_SELECT_BOSS_DEATH, 0, 1));
-		_fxData.Add(new Vector2((float)FXCAT.LEVEL_SELECT_BOSS_LEAVE, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.LEVEL_SELECT_BOSS_LEAVE, 0),
 															 CreateFXQ("models/enemies/enemy_boss_map_p.prefab", (int)FXCAT.LEVEL_SELECT_BOSS_LEAVE, 0, 1));
-		_fxData.Add(new Vector2((float)FXCAT.BOSS_SHIP_SPARKS, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.BOSS_SHIP_SPARKS, 0),
 															 CreateFXQ("models/enemies/fx/vfx_boss_shipspark.prefab", (int)FXCAT.BOSS_SHIP_SPARKS, 0, 1));
-		_fxData.Add(new Vector2((float)FXCAT.WAND, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.WAND, 0),
 															 CreateFXQ("models/wheel/fx/big_wand_final_anim_p.prefab", (int)FXCAT.WAND, 0, 1));
-		_fxData.Add(new Vector2((float)FXCAT.SPAWN_HOLE, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.SPAWN_HOLE, 0),
 															 CreateFXQ("models/level/spawn_hole_p.prefab", (int)FXCAT.SPAWN_HOLE, 0, 20, 0));
-		_fxData.Add(new Vector2((float)FXCAT.SPAWN_HOLE_SPARKS, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.SPAWN_HOLE_SPARKS, 0),
 															 CreateFXQ("models/level/spawn_hole_spark_p.prefab", (int)FXCAT.SPAWN_HOLE_SPARKS, 0, 20));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, 0),
 															 CreateFXQ("models/enemies/food_candy_r_p.prefab", (int)FXCAT.CANDY_N_TO_EAT, 0, 6, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, (float)1),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, 1),
 															 CreateFXQ("models/enemies/food_candy_g_p.prefab", (int)FXCAT.CANDY_N_TO_EAT, 1, 6, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, (float)2),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, 2),
 															 CreateFXQ("models/enemies/food_candy_b_p.prefab", (int)FXCAT.CANDY_N_TO_EAT, 2, 6, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, (float)3),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_N_TO_EAT, 3),
 															 CreateFXQ("models/enemies/food_candy_y_p.prefab", (int)FXCAT.CANDY_N_TO_EAT, 3, 6, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, 0),
 															 CreateFXQ("models/enemies/food_macaroon_r_p.prefab", (int)FXCAT.CANDY_MAC_TO_EAT, 0, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, (float)1),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, 1),
 															 CreateFXQ("models/enemies/food_macaroon_g_p.prefab", (int)FXCAT.CANDY_MAC_TO_EAT, 1, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, (float)2),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, 2),
 															 CreateFXQ("models/enemies/food_macaroon_b_p.prefab", (int)FXCAT.CANDY_MAC_TO_EAT, 2, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, (float)3),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_MAC_TO_EAT, 3),
 															 CreateFXQ("models/enemies/food_macaroon_y_p.prefab", (int)FXCAT.CANDY_MAC_TO_EAT, 3, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, 0),
 															 CreateFXQ("models/enemies/food_donut_r_p.prefab", (int)FXCAT.CANDY_DONUT_TO_EAT, 0, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, (float)1),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, 1),
 															 CreateFXQ("models/enemies/food_donut_g_p.prefab", (int)FXCAT.CANDY_DONUT_TO_EAT, 1, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, (float)2),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, 2),
 															 CreateFXQ("models/enemies/food_donut_b_p.prefab", (int)FXCAT.CANDY_DONUT_TO_EAT, 2, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, (float)3),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_DONUT_TO_EAT, 3),
 															 CreateFXQ("models/enemies/food_donut_y_p.prefab", (int)FXCAT.CANDY_DONUT_TO_EAT, 3, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, 0),
 															 CreateFXQ("models/enemies/food_cupcake_r_p.prefab", (int)FXCAT.CANDY_CUPCAKE_TO_EAT, 0, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, (float)1),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, 1),
 															 CreateFXQ("models/enemies/food_cupcake_g_p.prefab", (int)FXCAT.CANDY_CUPCAKE_TO_EAT, 1, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, (float)2),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, 2),
 															 CreateFXQ("models/enemies/food_cupcake_b_p.prefab", (int)FXCAT.CANDY_CUPCAKE_TO_EAT, 2, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, (float)3),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_CUPCAKE_TO_EAT, 3),
 															 CreateFXQ("models/enemies/food_cupcake_y_p.prefab", (int)FXCAT.CANDY_CUPCAKE_TO_EAT, 3, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, 0),
 															 CreateFXQ("models/enemies/fx/mismatch_smash_r.prefab", (int)FXCAT.CANDY_SHATTER, 0, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, (float)1),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, 1),
 															 CreateFXQ("models/enemies/fx/mismatch_smash_g.prefab", (int)FXCAT.CANDY_SHATTER, 1, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, (float)2),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, 2),
 															 CreateFXQ("models/enemies/fx/mismatch_smash_b.prefab", (int)FXCAT.CANDY_SHATTER, 2, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, (float)3),
+		_fxData.Add(new Vector2((float)FXCAT.CANDY_SHATTER, 3),
 															 CreateFXQ("models/enemies/fx/mismatch_smash_y.prefab", (int)FXCAT.CANDY_SHATTER, 3, 5, 0));
-		_fxData.Add(new Vector2((float)FXCAT.PIG_EXPLODE_ANIM, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.PIG_EXPLODE_ANIM, 0),
 															 CreateFXQ("models/enemies/prop_piggy_p.prefab", (int)FXCAT.PIG_EXPLODE_ANIM, 0, 5));
 		_fxData.Add(new Vector2((float)FXCAT.SCORE_FLOAT, (float)SCOREFX.S_750),
 															 CreateFXQ("models/powerups/score_750_p.prefab", (int)FXCAT.SCORE_FLOAT, (int)SCOREFX.S_750, 10));
@@ -253,7 +254,7 @@ public class PoolManager {
 															 CreateFXQ("models/powerups/score_2250_p.prefab", (int)FXCAT.SCORE_FLOAT, (int)SCOREFX.S_2250, 10));
 		_fxData.Add(new Vector2((float)FXCAT.SCORE_FLOAT, (float)SCOREFX.S_3000),
 															 CreateFXQ("models/powerups/score_3000_p.prefab", (int)FXCAT.SCORE_FLOAT, (int)SCOREFX.S_3000, 60));
-		_fxData.Add(new Vector2((float)FXCAT.LEVEL_INDICATOR, (float)0),
+		_fxData.Add(new Vector2((float)FXCAT.LEVEL_INDICATOR, 0),
 															 CreateFXQ("models/gui/interface/levelselect/level_current_indicate_vfx_p.prefab", (int)FXCAT.LEVEL_INDICATOR, 0, 1));
 	}
 	
@@ -310,40 +311,40 @@ public class PoolManager {
 	
 	// Creates the enemy pools
 	private void CreateEnemyPools() {
-		_enemyTCData.Add(new Vector2((float)1, (float)0), CreateEQ("food_candy_r_p", 1, (int)EnemyColor.RED, 40));
-		_enemyTCData.Add(new Vector2((float)1, (float)1), CreateEQ("food_candy_g_p", 1, (int)EnemyColor.GREEN, 40));
-		_enemyTCData.Add(new Vector2((float)1, (float)2), CreateEQ("food_candy_b_p", 1, (int)EnemyColor.BLUE, 40));
-		_enemyTCData.Add(new Vector2((float)1, (float)3), CreateEQ("food_candy_y_p", 1, (int)EnemyColor.YELLOW, 40));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.N, (int)EnemyColor.RED), CreateEQ("food_candy_r_p", (int)Spawn.TYPE.N, (int)EnemyColor.RED, 40));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.N, (int)EnemyColor.GREEN), CreateEQ("food_candy_g_p", (int)Spawn.TYPE.N, (int)EnemyColor.GREEN, 40));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.N, (int)EnemyColor.BLUE), CreateEQ("food_candy_b_p", (int)Spawn.TYPE.N, (int)EnemyColor.BLUE, 40));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.N, (int)EnemyColor.YELLOW), CreateEQ("food_candy_y_p", (int)Spawn.TYPE.N, (int)EnemyColor.YELLOW, 40));
 		
-		_enemyTCData.Add(new Vector2((float)2, (float)0), CreateEQ("food_candy_r_p", 2, (int)EnemyColor.RED, 10));
-		_enemyTCData.Add(new Vector2((float)2, (float)1), CreateEQ("food_candy_g_p", 2, (int)EnemyColor.GREEN, 10));
-		_enemyTCData.Add(new Vector2((float)2, (float)2), CreateEQ("food_candy_b_p", 2, (int)EnemyColor.BLUE, 10));
-		_enemyTCData.Add(new Vector2((float)2, (float)3), CreateEQ("food_candy_y_p", 2, (int)EnemyColor.YELLOW, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGE, (int)EnemyColor.RED), CreateEQ("food_candy_r_p", (int)Spawn.TYPE.LARGE, (int)EnemyColor.RED, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGE, (int)EnemyColor.GREEN), CreateEQ("food_candy_g_p", (int)Spawn.TYPE.LARGE, (int)EnemyColor.GREEN, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGE, (int)EnemyColor.BLUE), CreateEQ("food_candy_b_p", (int)Spawn.TYPE.LARGE, (int)EnemyColor.BLUE, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGE, (int)EnemyColor.YELLOW), CreateEQ("food_candy_y_p", (int)Spawn.TYPE.LARGE, (int)EnemyColor.YELLOW, 10));
 		
-		_enemyTCData.Add(new Vector2((float)3, (float)0), CreateEQ("food_macaroon_r_p", 3, (int)EnemyColor.RED, 20));
-		_enemyTCData.Add(new Vector2((float)3, (float)1), CreateEQ("food_macaroon_g_p", 3, (int)EnemyColor.GREEN, 20));
-		_enemyTCData.Add(new Vector2((float)3, (float)2), CreateEQ("food_macaroon_b_p", 3, (int)EnemyColor.BLUE, 20));
-		_enemyTCData.Add(new Vector2((float)3, (float)3), CreateEQ("food_macaroon_y_p", 3, (int)EnemyColor.YELLOW, 20));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.RED), CreateEQ("food_macaroon_r_p", (int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.RED, 20));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.GREEN), CreateEQ("food_macaroon_g_p", (int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.GREEN, 20));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.BLUE), CreateEQ("food_macaroon_b_p", (int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.BLUE, 20));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.YELLOW), CreateEQ("food_macaroon_y_p", (int)Spawn.TYPE.FOODFIRE, (int)EnemyColor.YELLOW, 20));
 
-		_enemyTCData.Add(new Vector2((float)4, (float)0), CreateEQ("food_macaroon_r_p", 4, (int)EnemyColor.RED, 10));
-		_enemyTCData.Add(new Vector2((float)4, (float)1), CreateEQ("food_macaroon_g_p", 4, (int)EnemyColor.GREEN, 10));
-		_enemyTCData.Add(new Vector2((float)4, (float)2), CreateEQ("food_macaroon_b_p", 4, (int)EnemyColor.BLUE, 10));
-		_enemyTCData.Add(new Vector2((float)4, (float)3), CreateEQ("food_macaroon_y_p", 4, (int)EnemyColor.YELLOW, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.RED), CreateEQ("food_macaroon_r_p", (int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.RED, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.GREEN), CreateEQ("food_macaroon_g_p", (int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.GREEN, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.BLUE), CreateEQ("food_macaroon_b_p", (int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.BLUE, 10));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.YELLOW), CreateEQ("food_macaroon_y_p", (int)Spawn.TYPE.LARGEFOODFIRE, (int)EnemyColor.YELLOW, 10));
 		
-		_enemyTCData.Add(new Vector2((float)5, (float)0), CreateEQ("food_donut_r_p", 5, (int)EnemyColor.RED, 5));
-		_enemyTCData.Add(new Vector2((float)5, (float)1), CreateEQ("food_donut_g_p", 5, (int)EnemyColor.GREEN, 5));
-		_enemyTCData.Add(new Vector2((float)5, (float)2), CreateEQ("food_donut_b_p", 5, (int)EnemyColor.BLUE, 5));
-		_enemyTCData.Add(new Vector2((float)5, (float)3), CreateEQ("food_donut_y_p", 5, (int)EnemyColor.YELLOW, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.DONUT, (int)EnemyColor.RED), CreateEQ("food_donut_r_p", (int)Spawn.TYPE.DONUT, (int)EnemyColor.RED, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.DONUT, (int)EnemyColor.GREEN), CreateEQ("food_donut_g_p", (int)Spawn.TYPE.DONUT, (int)EnemyColor.GREEN, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.DONUT, (int)EnemyColor.BLUE), CreateEQ("food_donut_b_p", (int)Spawn.TYPE.DONUT, (int)EnemyColor.BLUE, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.DONUT, (int)EnemyColor.YELLOW), CreateEQ("food_donut_y_p", (int)Spawn.TYPE.DONUT, (int)EnemyColor.YELLOW, 5));
 		
-		_enemyTCData.Add(new Vector2((float)6, (float)0), CreateEQ("food_cupcake_r_p", 6, (int)EnemyColor.RED, 5));
-		_enemyTCData.Add(new Vector2((float)6, (float)1), CreateEQ("food_cupcake_g_p", 6, (int)EnemyColor.GREEN, 5));
-		_enemyTCData.Add(new Vector2((float)6, (float)2), CreateEQ("food_cupcake_b_p", 6, (int)EnemyColor.BLUE, 5));
-		_enemyTCData.Add(new Vector2((float)6, (float)3), CreateEQ("food_cupcake_y_p", 6, (int)EnemyColor.YELLOW, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.RED), CreateEQ("food_cupcake_r_p", (int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.RED, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.GREEN), CreateEQ("food_cupcake_g_p", (int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.GREEN, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.BLUE), CreateEQ("food_cupcake_b_p", (int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.BLUE, 5));
+		_enemyTCData.Add(new Vector2((int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.YELLOW), CreateEQ("food_cupcake_y_p", (int)Spawn.TYPE.CUPCAKE, (int)EnemyColor.YELLOW, 5));
 		
 		_enemyTData.Add((int)EnemyType.GHOST, CreateEQ("enemy_paperbag_p", (int)EnemyType.GHOST, 	-1, 20));
 		_enemyTData.Add((int)EnemyType.FIRE, CreateEQ("enemy_firecore_p", (int)EnemyType.FIRE, 	-1, 40));
 		_enemyTData.Add((int)EnemyType.BOMB, CreateEQ("enemy_bomb_p", (int)EnemyType.BOMB, 		-1, 20));
-		_enemyTData.Add(10, CreateEQ("enemy_bomb_p", 10, 		-1, 10));
+		_enemyTData.Add((int)Spawn.TYPE.POISON, CreateEQ("enemy_bomb_p", (int)Spawn.TYPE.POISON, 		-1, 10));
 		_enemyTData.Add((int)EnemyType.ELEC, CreateEQ("enemy_elec_bomb_p", (int)EnemyType.ELEC, 	-1, 20));
 		_enemyTData.Add((int)EnemyType.PIG, CreateEQ("prop_piggy_p", (int)EnemyType.PIG, 			-1, 20));
 		_enemyTData.Add((int)EnemyType.CUPCAKE, CreateEQ("prop_cupcake_holder_anim_p", (int)EnemyType.CUPCAKE, 	-1, 3));
@@ -385,15 +386,15 @@ public class PoolManager {
 		Queue<Enemy> q;
 		
 		switch (type) {
-			case 1	:
-			case 2	:
-			case 3	:
-			case 4	:
-			case 5	:
-			case 6	:
-			case 8	:
+			case (int)Spawn.TYPE.N	:
+			case (int)Spawn.TYPE.LARGE	:
+			case (int)Spawn.TYPE.FOODFIRE	:
+			case (int)Spawn.TYPE.LARGEFOODFIRE	:
+			case (int)Spawn.TYPE.DONUT	:
+			case (int)Spawn.TYPE.CUPCAKE	:
+			case (int)Spawn.TYPE.CAKE	:
 				
-				if (_enemyTCData.TryGetValue(new Vector2((float)type, (float)colorIndex), out q) == false) {
+				if (_enemyTCData.TryGetValue(new Vector2(type, colorIndex), out q) == false) {
 					Debug.Log("game.pool.PoolManager->FindQueue() - Enemy pool not found for type (" + type + ") colorIndex (" + colorIndex + ")");				
 					return null;
 				}
@@ -425,7 +426,7 @@ public class PoolManager {
 	private Queue<VisualFX> FindFXQueue(int cat, int subcat) {
 		Queue<VisualFX> q;
 		
-		if (_fxData.TryGetValue(new Vector2((float)cat, (float)subcat), out q) == false) {
+		if (_fxData.TryGetValue(new Vector2(cat, subcat), out q) == false) {
 			Debug.Log("game.pool.PoolManager->FindFXQueue() - fx pool not found for cat (" + cat + ") subcat (" + subcat + ")");				
 			return null;
 		}
