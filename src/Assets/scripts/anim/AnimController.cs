@@ -32,14 +32,14 @@ namespace anim
             _oncePriority = -1;
         }
 
-        public void PlayLoop(string anim, int p)
+        public void PlayLoop(string anim, int priority)
         {
-            PlayLoop(anim, p, false);
+            PlayLoop(anim, priority, false);
         }
 
-        public void PlayLoop(string anim, int p, bool blockOnces)
+        public void PlayLoop(string anim, int priority, bool blockOnces)
         {
-            if (p < _loopPriority)
+            if (priority < _loopPriority)
             {
                 return;
             }
@@ -47,7 +47,7 @@ namespace anim
             _blockOnces = blockOnces;
             _anim[anim].layer = _layer;
             _anim[anim].speed = 1f;
-            _loopPriority = p;
+            _loopPriority = priority;
             _curLoop = anim;
 
             if (_onceTime == 0)
@@ -57,14 +57,14 @@ namespace anim
             }
         }
 
-        public void PlayOnce(string anim, float time, int p)
+        public void PlayOnce(string anim, float time, int priority)
         {
-            PlayOnce(anim, time, p, 0.3f);     
+            PlayOnce(anim, time, priority, 0.3f);     
         }
 
-        public void PlayOnce(string anim, float time, int p, float crossFadeTime)
+        public void PlayOnce(string anim, float time, int priority, float crossFadeTime)
         {
-            if (_blockOnces || p < _oncePriority)
+            if (_blockOnces || priority < _oncePriority)
             {
                 return;
             }
@@ -72,7 +72,7 @@ namespace anim
             _anim[anim].time = 0;
             _anim[anim].layer = _layer;
             _anim[anim].speed = 1f;
-            _oncePriority = p;
+            _oncePriority = priority;
             _onceTime = time;
 
             _anim.CrossFade(anim, crossFadeTime);

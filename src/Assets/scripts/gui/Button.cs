@@ -56,10 +56,10 @@ namespace gui
       _desc = desc;
       _go = new GameObject("GUI Button");
 
-      SetOnAction((int)ACTION.CLICK, new Action(DoNothing));
-      SetOnAction((int)ACTION.ENTER, new Action(DoNothing));
-      SetOnAction((int)ACTION.LEAVE, new Action(DoNothing));
-      SetOnAction((int)ACTION.CANCEL, new Action(DoNothing));
+      SetOnAction((int)ACTION.CLICK, DoNothing);
+      SetOnAction((int)ACTION.ENTER, DoNothing);
+      SetOnAction((int)ACTION.LEAVE, DoNothing);
+      SetOnAction((int)ACTION.CANCEL, DoNothing);
 
       _hitBuffer = Vector3.zero;
     }
@@ -312,7 +312,7 @@ namespace gui
 
     public override void SetOnAction(int type, Action call)
     {
-      SetOnAction(type, (Delegate)call, new object[0]);
+      SetOnAction(type, call, new object[0]);
     }
 
     public void SetOnAction(int type, Delegate call, params object[] args)

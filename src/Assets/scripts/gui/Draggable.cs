@@ -42,11 +42,11 @@ namespace gui
       _go.name = "GUI Draggable";
       _updateFunc = new FuncUpdate();
       _updateFunc.allowDispose = false;
-      _updateFunc.Init(new Func<bool>(Update));
+      _updateFunc.Init(Update);
 
-      SetOnAction((int)ACTION.CANCEL, new Action(OnCancel));
-      SetOnAction((int)ACTION.CLICK, new Action(OnCancel));
-      SetOnAction((int)ACTION.LEAVE, new Action(OnCancel));
+      SetOnAction((int)ACTION.CANCEL, OnCancel);
+      SetOnAction((int)ACTION.CLICK, OnCancel);
+      SetOnAction((int)ACTION.LEAVE, OnCancel);
     }
 
     public override void Dispose()
@@ -224,14 +224,14 @@ namespace gui
       SetElasticTarget(Vector3.zero, 0.3f, (int)TweenType.SMOOTHER_STEP);
     }
 
-    public void SetElasticTarget(Vector3 target, float t, int tweenType)
+    public void SetElasticTarget(Vector3 target, float time, int tweenType)
     {
       if (_time <= 0f)
         UpdateManager.mgr.AddUpdatable(_updateFunc);
 
       _elasticOffsetStart = _elasticOffset;
       _elasticOffsetTarget = target;
-      _timeStart = t;
+      _timeStart = time;
       _time = _timeStart;
       switch (tweenType)
       {

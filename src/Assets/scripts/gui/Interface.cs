@@ -82,7 +82,7 @@ namespace gui
         {
           if (tokens.Count >= 4)
           {
-            Entity e = (Entity)mgr.GetEntity(tokens[1]);
+            Entity e = mgr.GetEntity(tokens[1]);
             int id;
 
             if (!int.TryParse(tokens[0], out id))

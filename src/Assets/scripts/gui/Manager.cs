@@ -515,13 +515,13 @@ namespace gui
             return ret.ToArray();
         }
 
-        public Material GetMaterial(string mat, string t, Texture tex, ref string matPath)
+        public Material GetMaterial(string shader, string path, Texture tex, ref string matPath)
         {
-            matPath = t + mat;
+            matPath = path + shader;
             Material m;
             if (!_mats.TryGetValue(matPath, out m))
             {
-                Shader s = Shader.Find(mat);
+                Shader s = Shader.Find(shader);
                 m = new Material(s);
 
                 _mats.Add(matPath, m);
@@ -878,34 +878,34 @@ namespace gui
             AnimationCurve q3_curve = new AnimationCurve();
             AnimationCurve q4_curve = new AnimationCurve();
 
-            Quaternion road = Quaternion.Euler(0.0f, -degrees, 0.0f);
+            Quaternion rotateNeg = Quaternion.Euler(0.0f, -degrees, 0.0f);
             Quaternion forward = Quaternion.Euler(0.0f, 0.0f, 0.0f);
-            Quaternion goad = Quaternion.Euler(0.0f, degrees, 0.0f);
+            Quaternion rotatePos = Quaternion.Euler(0.0f, degrees, 0.0f);
 
-            q1_curve.AddKey(0.0f, road.x);
-            q2_curve.AddKey(0.0f, road.y);
-            q3_curve.AddKey(0.0f, road.z);
-            q4_curve.AddKey(0.0f, road.w);
+            q1_curve.AddKey(0.0f, rotateNeg.x);
+            q2_curve.AddKey(0.0f, rotateNeg.y);
+            q3_curve.AddKey(0.0f, rotateNeg.z);
+            q4_curve.AddKey(0.0f, rotateNeg.w);
 
             q1_curve.AddKey(animTime * 0.5f, forward.x);
             q2_curve.AddKey(animTime * 0.5f, forward.y);
             q3_curve.AddKey(animTime * 0.5f, forward.z);
             q4_curve.AddKey(animTime * 0.5f, forward.w);
 
-            q1_curve.AddKey(animTime, goad.x);
-            q2_curve.AddKey(animTime, goad.y);
-            q3_curve.AddKey(animTime, goad.z);
-            q4_curve.AddKey(animTime, goad.w);
+            q1_curve.AddKey(animTime, rotatePos.x);
+            q2_curve.AddKey(animTime, rotatePos.y);
+            q3_curve.AddKey(animTime, rotatePos.z);
+            q4_curve.AddKey(animTime, rotatePos.w);
 
             q1_curve.AddKey(animTime * 1.5f, forward.x);
             q2_curve.AddKey(animTime * 1.5f, forward.y);
             q3_curve.AddKey(animTime * 1.5f, forward.z);
             q4_curve.AddKey(animTime * 1.5f, forward.w);
 
-            q1_curve.AddKey(animTime * 2.0f, road.x);
-            q2_curve.AddKey(animTime * 2.0f, road.y);
-            q3_curve.AddKey(animTime * 2.0f, road.z);
-            q4_curve.AddKey(animTime * 2.0f, road.w);
+            q1_curve.AddKey(animTime * 2.0f, rotateNeg.x);
+            q2_curve.AddKey(animTime * 2.0f, rotateNeg.y);
+            q3_curve.AddKey(animTime * 2.0f, rotateNeg.z);
+            q4_curve.AddKey(animTime * 2.0f, rotateNeg.w);
 
             ac.SetCurve(string.Empty, typeof(Transform), "localRotation.x", q1_curve);
             ac.SetCurve(string.Empty, typeof(Transform), "localRotation.y", q2_curve);
@@ -1031,7 +1031,7 @@ namespace gui
             AnimationCurve zi_2d_o_y = new AnimationCurve();
 
             float horizArea = 480.0f;
-            float frameRate = 0.033333335f;
+            float frameTime = 0.033333335f;
 
             int iter = (int)((animTime * 30.0f) + 1.0f);
 
@@ -1048,10 +1048,10 @@ namespace gui
             {
                 i = iter - curr;    
                 currMult = (1.0f * ((i * mult) * (i * mult))) * 0.2f / (animTime * animTime);
-                zi_2d_i_x.AddKey(curr * frameRate, GetUVScale(currMult, horizArea));
-                zi_2d_i_y.AddKey(curr * frameRate, GetUVScale(currMult, horizArea));
-                zi_2d_o_x.AddKey(curr * frameRate, GetUVOffset(currMult, horizArea));
-                zi_2d_o_y.AddKey(curr * frameRate, GetUVOffset(currMult, horizArea));
+                zi_2d_i_x.AddKey(curr * frameTime, GetUVScale(currMult, horizArea));
+                zi_2d_i_y.AddKey(curr * frameTime, GetUVScale(currMult, horizArea));
+                zi_2d_o_x.AddKey(curr * frameTime, GetUVOffset(currMult, horizArea));
+                zi_2d_o_y.AddKey(curr * frameTime, GetUVOffset(currMult, horizArea));
             }
 
             ac.SetCurve(string.Empty, typeof(Material), "_MainTex.scale.x", zi_2d_i_x);
@@ -1078,7 +1078,7 @@ namespace gui
             AnimationCurve zo_2d_o_y = new AnimationCurve();
 
             float horizArea = 480.0f;
-			float frameRate = 0.033333335f;
+			float frameTime = 0.033333335f;
 
             int iter = (int)((animTime * 30.0f) + 1.0f);
 
@@ -1090,10 +1090,10 @@ namespace gui
             {
                 i = curr + 1;
                 currMult = (1.0f * ((i * mult) * (i * mult))) * 0.2f / (animTime * animTime);
-                zo_2d_i_x.AddKey(curr * frameRate, GetUVScale(currMult, horizArea));
-                zo_2d_i_y.AddKey(curr * frameRate, GetUVScale(currMult, horizArea));
-                zo_2d_o_x.AddKey(curr * frameRate, GetUVOffset(currMult, horizArea));
-                zo_2d_o_y.AddKey(curr * frameRate, GetUVOffset(currMult, horizArea));
+                zo_2d_i_x.AddKey(curr * frameTime, GetUVScale(currMult, horizArea));
+                zo_2d_i_y.AddKey(curr * frameTime, GetUVScale(currMult, horizArea));
+                zo_2d_o_x.AddKey(curr * frameTime, GetUVOffset(currMult, horizArea));
+                zo_2d_o_y.AddKey(curr * frameTime, GetUVOffset(currMult, horizArea));
             }
             
             ac.SetCurve(string.Empty, typeof(Material), "_MainTex.scale.x", zo_2d_i_x);
