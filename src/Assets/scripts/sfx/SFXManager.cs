@@ -23,7 +23,7 @@ namespace sfx
 		// this is the first sound of the queue of all sounds that are currently playing. 
 		// New sounds get inserted into the queue where its playback time will be greater
 		// or equal to all of the ones already in it.  When a sound is done playing it gets
-		// removed from this queue and inserted back into the _first_available queue.
+		// removed from this queue and inserted back into the _firstAvailable queue.
 		private Channel _firstPlaying;
 		
 		// lookup manager is the system to retrieve sound events from banks (a set of
@@ -41,7 +41,7 @@ namespace sfx
 	    public bool soundOn = true;
 		public bool musicOn = true;
 		
-		public SFXEvent noSound = new SFXEvent((string[])null,0.0f,0.0f);
+		public SFXEvent noSound = new SFXEvent(null,0.0f,0.0f);
 		
 		public SFXManager()
 	    {	
@@ -217,7 +217,7 @@ namespace sfx
 
 			// now determine where to insert c in play queue so that it's time sorted
 			if( _firstPlaying == null )
-			{	// special case - _first_play is null
+			{	// special case - _firstPlaying is null
 				_firstPlaying = c;
 				return c;
 			}
@@ -229,19 +229,19 @@ namespace sfx
 				return c;
 			}
 			
-			Channel p2 = _firstPlaying;
-			for(; p2.nextPlaying != null; p2 = p2.nextPlaying)
+			Channel prev = _firstPlaying;
+			for(; prev.nextPlaying != null; prev = prev.nextPlaying)
 			{
-				if( c.timeFinished < p2.nextPlaying.timeFinished )
+				if( c.timeFinished < prev.nextPlaying.timeFinished )
 				{
-					c.nextPlaying = p2.nextPlaying;
-					p2.nextPlaying = c;
+					c.nextPlaying = prev.nextPlaying;
+					prev.nextPlaying = c;
 					return c;
 				}
 			}
 			
 			// didn't insert oh well, add to end of queue
-			p2.nextPlaying = c;
+			prev.nextPlaying = c;
 			return c;
 		}
 		
@@ -352,7 +352,7 @@ namespace sfx
 			// **************************************
 			bankE = new Bank();
 			bankE.name = "EnemyMatch";
-			e = new SFXEvent(new string[] { "sfx/enemy_match1", "sfx/enemy_match2", "sfx/enemy_match3", "sfx/enemy_match4", "sfx/enemy_match5", "sfx/enemy_match6" }, 1.0f, 0.02f, 2);			
+			e = new SFXEvent(new string[] { "sfx/enemy_match1", "sfx/enemy_match2", "sfx/enemy_match3", "sfx/enemy_match4", "sfx/enemy_match5", "sfx/enemy_match6" }, 1.0f, 0.02f, SFXEvent.SELECT_NO_REPEAT);			
 			e.volume = 1.0f;
 			bankE.AddLookup( new Lookup("default","",e));
 			_lookupManager.AddBank(bankE);
