@@ -243,8 +243,7 @@ namespace game
 					File.Move(filePath, bakPath);
 				}
 
-				StreamWriter sw = null;
-				sw = File.CreateText(filePath);
+				StreamWriter sw = File.CreateText(filePath);
 
 				if (sw == null)
 				{
@@ -288,8 +287,7 @@ namespace game
 					File.Move(filePath, bakPath);
 				}
 
-				StreamWriter sw = null;
-				sw = File.CreateText(filePath);
+				StreamWriter sw = File.CreateText(filePath);
 
 				if (sw == null)
 				{
@@ -469,11 +467,11 @@ namespace game
 		{
 		}
 		
-		public void NewScore(int score)
+		public void NewScore(int stars)
 		{
-			if (score > bestStars)
+			if (stars > bestStars)
 			{
-				bestStars = score;
+				bestStars = stars;
 			}
 		}
 	}
@@ -494,8 +492,8 @@ namespace game
 		
 		private List<List<string>> _worldLevelData;
 		private List<List<string>> _worldBonusLevelData;
-		private List<List<int>> _helpImageworldLevelData;
-		private List<List<int>> _helpImageworldBonusLevelData;
+		private List<List<int>> _helpImageWorldLevelData;
+		private List<List<int>> _helpImageWorldBonusLevelData;
 		
 		private List<string> _helpImages = new List<string>();
 		
@@ -506,12 +504,12 @@ namespace game
 		public bool Load(string filePath)
 		{
 			TextAsset ta = Resources.Load(filePath) as TextAsset; 
-			StringReader sw = new StringReader(ta.text);
+			StringReader sr = new StringReader(ta.text);
 
 			bool normal = false, bonus = false;
 			int world = 0;
 			
-			for (string line = sw.ReadLine(); line != null; line = sw.ReadLine())
+			for (string line = sr.ReadLine(); line != null; line = sr.ReadLine())
 			{
 				string[] tokens = line.Split(' ');
 				
@@ -527,16 +525,16 @@ namespace game
 						count = 0;
 					}
 					_worldLevelData = new List<List<string>>();
-					_helpImageworldLevelData = new List<List<int>>();
+					_helpImageWorldLevelData = new List<List<int>>();
 					_worldBonusLevelData = new List<List<string>>();
-					_helpImageworldBonusLevelData = new List<List<int>>();
+					_helpImageWorldBonusLevelData = new List<List<int>>();
 					for (int i = 0; i < count; i++)
 					{
 						_worldLevelData.Add(new List<string>());
 						_worldBonusLevelData.Add(new List<string>());
 						
-						_helpImageworldLevelData.Add(new List<int>());
-						_helpImageworldBonusLevelData.Add(new List<int>());
+						_helpImageWorldLevelData.Add(new List<int>());
+						_helpImageWorldBonusLevelData.Add(new List<int>());
 					}
 					break;
 				case "world":
@@ -566,12 +564,12 @@ namespace game
 					if (normal)
 					{
 						_worldLevelData[world - 1].Add(tokens[0].Split('.')[0]);
-						_helpImageworldLevelData[world - 1].Add(GetHelpImageIndex(tokens[1]));
+						_helpImageWorldLevelData[world - 1].Add(GetHelpImageIndex(tokens[1]));
 					}
 					else if (bonus)
 					{
 						_worldBonusLevelData[world - 1].Add(tokens[0].Split('.')[0]);
-						_helpImageworldBonusLevelData[world - 1].Add(GetHelpImageIndex(tokens[1]));
+						_helpImageWorldBonusLevelData[world - 1].Add(GetHelpImageIndex(tokens[1]));
 					}
 					else
 					{
@@ -581,7 +579,7 @@ namespace game
 				}
 			}
 			
-			sw.Close();
+			sr.Close();
 			
 			return true;
 		}
@@ -624,10 +622,10 @@ namespace game
 		{
 			if (bonus)
 			{
-				return _helpImages[_helpImageworldBonusLevelData[world - 1][levelIndex]];
+				return _helpImages[_helpImageWorldBonusLevelData[world - 1][levelIndex]];
 			}
 			
-			return _helpImages[_helpImageworldLevelData[world - 1][levelIndex]];
+			return _helpImages[_helpImageWorldLevelData[world - 1][levelIndex]];
 		}
 	}
 }
