@@ -132,9 +132,9 @@ public class GuiTests : IDisposable
 		planet.SetOnAction((int)Draggable.DRAG_ACTION.MOVE_FINISH, new Action(() => got.Add("move")));
 
 		planet.DoTouch(TouchPhase.Began, 0, new Vector3(160, 0, 240));
-		Time.Advance(1 / 30f);
+		Time.Advance(Player.GamePlayer.FRAME);
 		planet.DoTouch(TouchPhase.Moved, 0, new Vector3(200, 0, 240));
-		Time.Advance(1 / 30f);
+		Time.Advance(Player.GamePlayer.FRAME);
 		planet.DoTouch(TouchPhase.Ended, 0, new Vector3(240, 0, 240));
 
 		planet.DoTouch(TouchPhase.Began, 0, new Vector3(160, 0, 240));

@@ -55,9 +55,9 @@ namespace Tests
 
         private static void Wait(float seconds, Action update)
         {
-            for (float t = 0; t < seconds; t += 1 / 30f)
+            for (float t = 0; t < seconds; t += Player.GamePlayer.FRAME)
             {
-                Time.Advance(1 / 30f);
+                Time.Advance(Player.GamePlayer.FRAME);
                 update();
             }
         }
