@@ -2,6 +2,7 @@ using UnityEngine;
 using gui;
 using visual;
 using anim;
+using game.entities.enemy;
 
 namespace game.entities
 {
@@ -77,20 +78,20 @@ namespace game.entities
 			_mouthIndicatorVis = new SimpleVisual(Manager.CreateGameObject(_mouthPrefabPath));
 			_mouthIndicatorVis.SetVisible(false);
 
-			_shadow = (Visual)(object)mode.GetGUIManager().GetEntity(_shadowPrefabPath);
+			_shadow = (Visual)mode.GetGUIManager().GetEntity(_shadowPrefabPath);
 
 			switch(color)
 			{
-			case 0:
+			case (int)EnemyColor.RED:
 				_shadow.SetSizeToTexSize(0.67f, 0.55f);
 				break;
-			case 1:
+			case (int)EnemyColor.GREEN:
 				_shadow.SetSizeToTexSize(0.5f, 0.5f);
 				break;
-			case 2:
+			case (int)EnemyColor.BLUE:
 				_shadow.SetSizeToTexSize(0.55f, 0.5f);
 				break;
-			case 3:
+			case (int)EnemyColor.YELLOW:
 				_shadow.SetSizeToTexSize(0.45f, 0.45f);
 				break;
 			}
@@ -258,16 +259,16 @@ namespace game.entities
 
 			switch (color)
 			{
-				case 0:
+				case (int)EnemyColor.RED:
 					colorString = "r";
 					break;
-				case 1:
+				case (int)EnemyColor.GREEN:
 					colorString = "g";
 					break;
-				case 2:
+				case (int)EnemyColor.BLUE:
 					colorString = "b";
 					break;
-				case 3:
+				case (int)EnemyColor.YELLOW:
 					colorString = "y";
 					break;
 				default:

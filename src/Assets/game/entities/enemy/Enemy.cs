@@ -49,7 +49,7 @@ namespace game.entities.enemy
 		private const int TYPE_BOSS = 17;
 		
 		private const int FX_SMOKE = 3;
-		private const int BOSS_ANIM_LAYER = 0;
+		private const int BOSS_ANIM_PRIORITY = 0;
 		
 		protected float _speed = 0f;
 		protected float _speedMulti = 1f;
@@ -105,10 +105,10 @@ namespace game.entities.enemy
 		protected AnimController _anim;
 		protected AnimController _secAnim;
 		
-		public Enemy(GameMode mode, int t, int colorIndex, string enemyGOName)
+		public Enemy(GameMode mode, int enemyType, int colorIndex, string enemyGOName)
 		{
 			_mode = mode;
-			type = t;
+			type = enemyType;
 
 			color = colorIndex;
 			
@@ -386,25 +386,25 @@ namespace game.entities.enemy
 					float[] timesWhen = new float[20];
 					System.Action[] whatToDo = new System.Action[20];
 					
-					float elapsedTime = START_BLINK;
+					float blinkTime = START_BLINK;
 					
 					for(int i = 0; i<19;i++)
 					{
 						if(i%2==0)
 						{
-							elapsedTime+=0.6f;
+							blinkTime+=0.6f;
 							whatToDo[i]=HideGO;
 						}	
 						else
 						{
-							elapsedTime+=BLINK_INTERVAL;
+							blinkTime+=BLINK_INTERVAL;
 							whatToDo[i]=ShowGO;
 						}
-						timesWhen[i]=elapsedTime;
+						timesWhen[i]=blinkTime;
 					}
-					timesWhen[18]=elapsedTime+0.5f;
+					timesWhen[18]=blinkTime+0.5f;
 					whatToDo[18] = TimeOutPortal;
-					timesWhen[19]=elapsedTime+1.0f;
+					timesWhen[19]=blinkTime+1.0f;
 					whatToDo[19] = TimeOutDie;
 					
 					return new TActionInvoke(this,timesWhen,whatToDo);
@@ -539,42 +539,42 @@ namespace game.entities.enemy
 					{
 						case "EASY_1":
 						{
-							bossDifficulty = 1;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.EASY_1;
 							break;
 						}
 						case "EASY_2":
 						{
-							bossDifficulty = 2;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.EASY_2;
 							break;
 						}
 						case "MED_1":
 						{
-							bossDifficulty = 3;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.MED_1;
 							break;
 						}
 						case "MED_2":
 						{
-							bossDifficulty = 4;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.MED_2;
 							break;
 						}
 						case "HARD_1":
 						{
-							bossDifficulty = 5;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.HARD_1;
 							break;
 						}
 						case "HARD_2":
 						{
-							bossDifficulty = 6;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.HARD_2;
 							break;
 						}
 						case "EXT_1":
 						{
-							bossDifficulty = 7;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.EXT_1;
 							break;
 						}
 						case "EXT_2":
 						{
-							bossDifficulty = 8;
+							bossDifficulty = (int)TActionBossSpawnRandom.DIFF.EXT_2;
 							break;
 						}
 					}
@@ -596,7 +596,7 @@ namespace game.entities.enemy
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<sfx.lookup.SFXEvent,float,Channel>(_mode.PlaySFX),_mode.evilLaughLevelSFX,0.12f),1f);
 					OnBossAnimTrigger((int)ANIM.DOOR_CLOSE_IDLE);
 					HideGO ();
-					_mode.PlayAnimFXMove(initPos,41,0,3,"boss_idle",GetCurPos(),1.0f);
+					_mode.PlayAnimFXMove(initPos,(int)PoolManager.FXCAT.BOSS_ANIM,0,(int)GameMode.WorldOrder.FX_TOP,"boss_idle",GetCurPos(),1.0f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<sfx.lookup.SFXEvent,Channel>(_mode.PlaySFX),_mode.bossLandSFX),0.3f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<float,Vector3>(_mode.ScreenShake),0.6f,new Vector3(0.5f,0,0.5f)),0.4f);
 					break;
@@ -608,7 +608,7 @@ namespace game.entities.enemy
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<string,bool>(_visual.GetTopAnimation().Play),"piggy_enter"),0.5f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<string,bool>(_visual.GetTopAnimation().Play),"piggy_idle"),1.22f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3>(_mode.PlaySpawnerSpawnSFX),GetCurPos()),0.5f);
-					_mode.PlayAnimFX(GetCurPos() + new Vector3(-160,-50,0), 47,0,3,"spawn_hole_open");
+					_mode.PlayAnimFX(GetCurPos() + new Vector3(-160,-50,0), (int)PoolManager.FXCAT.SPAWN_HOLE,0,(int)GameMode.WorldOrder.FX_TOP,"spawn_hole_open");
 					break;
 				}
 				case TYPE_CUPCAKE:
@@ -619,7 +619,7 @@ namespace game.entities.enemy
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<string,bool>(_visual.GetTopAnimation().Play),"cupcake_container_enter"),0.5f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<string,bool>(_visual.GetTopAnimation().Play),"cupcake_container_idle"),1.22f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3>(_mode.PlaySpawnerSpawnSFX),GetCurPos()),0.5f);
-					_mode.PlayAnimFX(GetCurPos() + new Vector3(-160,-50,0), 47,0,3,"spawn_hole_open");
+					_mode.PlayAnimFX(GetCurPos() + new Vector3(-160,-50,0), (int)PoolManager.FXCAT.SPAWN_HOLE,0,(int)GameMode.WorldOrder.FX_TOP,"spawn_hole_open");
 					break;
 				}
 				case TYPE_FIRE_BOMB:
@@ -777,12 +777,12 @@ namespace game.entities.enemy
 		public void OnCombine()
 		{
 			_mode.PlayBubbleCombineSFX();
-			_mode.PlayFX(GetPos(),4,color,2);
+			_mode.PlayFX(GetPos(),(int)PoolManager.FXCAT.COMBINE,color,(int)GameMode.WorldOrder.FX);
 		}
 		
 		public void OnCombineBad()
 		{
-			_mode.PlayFX(GetPos(),5,0,2);
+			_mode.PlayFX(GetPos(),(int)PoolManager.FXCAT.COMBINEBAD,0,(int)GameMode.WorldOrder.FX);
 		}
 		
 		public void Enlarge()
@@ -827,11 +827,11 @@ namespace game.entities.enemy
 			_mode.OnSpawnerTimedOut();
 			if(type==TYPE_PIGGY){
 				_mode.PlaySFX(_mode.buttonUpSFX);
-				_mode.PlayAnimFX(GetPos() + new Vector3(-160,0,0), 32,0,3,"piggy_out");
+				_mode.PlayAnimFX(GetPos() + new Vector3(-160,0,0), (int)PoolManager.FXCAT.STAR_OUT,0,(int)GameMode.WorldOrder.FX_TOP,"piggy_out");
 			}
 			else if(type==TYPE_CUPCAKE){
 				_mode.PlaySFX(_mode.buttonUpSFX);
-				_mode.PlayAnimFX(GetPos() + new Vector3(-160,0,0), 17,0,3,"cupcake_container_out");
+				_mode.PlayAnimFX(GetPos() + new Vector3(-160,0,0), (int)PoolManager.FXCAT.CUPCAKE_OUT,0,(int)GameMode.WorldOrder.FX_TOP,"cupcake_container_out");
 			}
 			Die(false,false);
 		}
@@ -863,7 +863,7 @@ namespace game.entities.enemy
 				}
 				else if(type==TYPE_PAPERBAG)
 				{
-					_mode.PlayParticleFX(GetPos() + new Vector3(0,0,START_BLINK),40);
+					_mode.PlayParticleFX(GetPos() + new Vector3(0,0,10f),(int)PoolManager.FXCAT.GHOST_REVEAL);
 				}
 			}
 			if(_dieSFX != null)
@@ -941,7 +941,7 @@ namespace game.entities.enemy
 			tempPos.z+=20f;
 			_mode.PlaySmokeFX(tempPos);
 			tempPos.y+=10f;
-			_mode.PlayFX(tempPos,4,2,2);
+			_mode.PlayFX(tempPos,(int)PoolManager.FXCAT.COMBINE,2,(int)GameMode.WorldOrder.FX);
 			if(doSound)
 				_mode.PlayBubbleCombineSFX();
 		}
@@ -977,13 +977,13 @@ namespace game.entities.enemy
 					_mode.PlaySFX(_mode.pigExplodeSFX);
 					tempPos.x+=Random.Range(-3f,3f);
 					tempPos.z+=50f;
-					_mode.PlayAnimFX(tempPos, 14,0,3,"coin_bounce");
+					_mode.PlayAnimFX(tempPos, (int)PoolManager.FXCAT.COIN_BOUNCE,0,(int)GameMode.WorldOrder.FX_TOP,"coin_bounce");
 					tempPos.z+=15;
 					tempPos.y-=20;
-					_mode.PlayDelayedFX(tempPos,4,3,2,0.5f);
+					_mode.PlayDelayedFX(tempPos,(int)PoolManager.FXCAT.COMBINE,3,(int)GameMode.WorldOrder.FX,0.5f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<float,Vector3>(_mode.ScreenShake),0.3f,new Vector3(0.75f,0.0f,0.75f)),0.5f);
-					_mode.PlayAnimFXForceTime(GetPos() + new Vector3(0,0,25), 54,0,3,"piggy_explode",0.7f);
-					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3,int>(_mode.PlayParticleFX),GetPos() + new Vector3(0,0,25),33),0.6f);
+					_mode.PlayAnimFXForceTime(GetPos() + new Vector3(0,0,25), (int)PoolManager.FXCAT.PIG_EXPLODE_ANIM,0,(int)GameMode.WorldOrder.FX_TOP,"piggy_explode",0.7f);
+					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3,int>(_mode.PlayParticleFX),GetPos() + new Vector3(0,0,25),(int)PoolManager.FXCAT.PIG_EXPLODE),0.6f);
 					break;
 				case TYPE_CUPCAKE:
 					_mode.KillActiveEnemiesGiveScore(1f);
@@ -991,20 +991,20 @@ namespace game.entities.enemy
 					_mode.SpawnWave(_wave);
 					tempPos.x+=Random.Range(-3f,3f);
 					tempPos.z+=50f;
-					_mode.PlayAnimFX(tempPos, 14,0,3,"coin_bounce");
+					_mode.PlayAnimFX(tempPos, (int)PoolManager.FXCAT.COIN_BOUNCE,0,(int)GameMode.WorldOrder.FX_TOP,"coin_bounce");
 					tempPos.z+=15;
 					tempPos.y-=20;
-					_mode.PlayDelayedFX(tempPos,4,3,2,0.5f);
+					_mode.PlayDelayedFX(tempPos,(int)PoolManager.FXCAT.COMBINE,3,(int)GameMode.WorldOrder.FX,0.5f);
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3>(_mode.PlaySpawnerHitSFX),tempPos),0.5f);
-					_mode.PlayParticleFX(GetPos(), 36);
+					_mode.PlayParticleFX(GetPos(), (int)PoolManager.FXCAT.RAINBOW_BURST);
 					//cup cake flip
 					tempPos = GetPos();
 					tempPos.y+=200;
-					_mode.PlayAnimFXMove(tempPos, 15,0,3,"cupcake_container_spin",new Vector3(0,tempPos.y,260),1.25f);
+					_mode.PlayAnimFXMove(tempPos, (int)PoolManager.FXCAT.CUPCAKE_SPIN,0,(int)GameMode.WorldOrder.FX_TOP,"cupcake_container_spin",new Vector3(0,tempPos.y,260),1.25f);
 					tempPos.x = -160;
 					tempPos.z=260;
 					tempPos.y-=70;
-					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string,float>(_mode.PlayDelayedFXShow),tempPos,16,0,3,"cupcake_container_open",0.23f),1.24f);
+					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string,float>(_mode.PlayDelayedFXShow),tempPos,(int)PoolManager.FXCAT.CUPCAKE_OPEN,0,(int)GameMode.WorldOrder.FX_TOP,"cupcake_container_open",0.23f),1.24f);
 					_mode.PlaySFX(_mode.spawnerOpenSFX);
 					for(int i = 0;i<8;i++){
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<sfx.lookup.SFXEvent,Channel>(_mode.PlaySFX),_mode.spawnerShootSFX),(1.58f+0.5f*i));
@@ -1013,7 +1013,7 @@ namespace game.entities.enemy
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<float,Vector3>(_mode.ScreenShake),4.5f,new Vector3(0.5f,0,0.5f)),1.48f);
 					//mac spawn
 					tempPos.y+=110;
-					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string>(_mode.PlayAnimFX),tempPos, 18,0,3,"mac_spawn"),1.7f);
+					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string>(_mode.PlayAnimFX),tempPos, (int)PoolManager.FXCAT.MAC_SPAWN,0,(int)GameMode.WorldOrder.FX_TOP,"mac_spawn"),1.7f);
 					
 					_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<int>(_mode.SetStarState),2),5f);
 					_mode.DoTimeDilation(0.00f, 4.5f);
@@ -1032,14 +1032,14 @@ namespace game.entities.enemy
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<int>(OnBossAnimTrigger),(int)ANIM.ANGER),3.5f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<sfx.lookup.SFXEvent,Channel>(_mode.PlaySFX),_mode.bossNoSFX),3.5f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(DoBossFinalAnim),4.5f);
-						_mode.PlayParticleStopFXForceTime(GetPos() + new Vector3(0,0,20),45,0,2,3.5f,1.5f);
-						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string,float>(_mode.PlayAnimFXForceTime),GetPos() + new Vector3(-160,0,52), 22,0,3,"boss_star_headspin",2.4f),1f);
+						_mode.PlayParticleStopFXForceTime(GetPos() + new Vector3(0,0,20),(int)PoolManager.FXCAT.BOSS_SHIP_SPARKS,0,(int)GameMode.WorldOrder.FX,3.5f,1.5f);
+						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string,float>(_mode.PlayAnimFXForceTime),GetPos() + new Vector3(-160,0,52), (int)PoolManager.FXCAT.BOSS_DIZZY_STARS,0,(int)GameMode.WorldOrder.FX_TOP,"boss_star_headspin",2.4f),1f);
 						
 						for(int i = 0;i<9;i++){
 							_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<sfx.lookup.SFXEvent,Channel>(_mode.PlaySFX),_mode.bossExplodeSmallSFX),(0.4f*i));
 						}
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<sfx.lookup.SFXEvent>(PlaySFX),_mode.bombDieSFX),5f);
-						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3,int>(_mode.PlayParticleFX),GetPos()+new Vector3(0,50,0),6),5f);
+						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3,int>(_mode.PlayParticleFX),GetPos()+new Vector3(0,50,0),(int)PoolManager.FXCAT.EXPLODE),5f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<float,Vector3>(_mode.ScreenShake),0.3f,new Vector3(0.75f,0.0f,0.75f)),5f);
 						
 						
@@ -1048,7 +1048,7 @@ namespace game.entities.enemy
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<sfx.lookup.SFXEvent>(PlaySFX),_mode.bombDieSFX),8.30f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<sfx.lookup.SFXEvent>(PlaySFX),_mode.bossCrashSFX),8.30f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<float,Vector3>(_mode.ScreenShake),0.3f,new Vector3(0.75f,0.0f,0.75f)),8.30f);
-						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3,int>(_mode.PlayParticleFX),GetPos()+new Vector3(0,50,0),6),8.30f);
+						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3,int>(_mode.PlayParticleFX),GetPos()+new Vector3(0,50,0),(int)PoolManager.FXCAT.EXPLODE),8.30f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(TempBossFinalMove),8.55f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(Die),9.05f);
 						_mode.ScreenShake(0.3f,new Vector3(0.75f,0.0f,0.75f));
@@ -1059,8 +1059,8 @@ namespace game.entities.enemy
 					else{
 						OnBossAnimTrigger((int)ANIM.DIZZY);
 						
-						_mode.PlayParticleStopFXForceTime(GetPos() + new Vector3(0,0,20),45,0,2,3.5f,1.5f);
-						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string,float>(_mode.PlayAnimFXForceTime),GetPos() + new Vector3(-160,0,52), 22,0,3,"boss_star_headspin",2.4f),1f);
+						_mode.PlayParticleStopFXForceTime(GetPos() + new Vector3(0,0,20),(int)PoolManager.FXCAT.BOSS_SHIP_SPARKS,0,(int)GameMode.WorldOrder.FX,3.5f,1.5f);
+						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new Action<Vector3,int,int,int,string,float>(_mode.PlayAnimFXForceTime),GetPos() + new Vector3(-160,0,52), (int)PoolManager.FXCAT.BOSS_DIZZY_STARS,0,(int)GameMode.WorldOrder.FX_TOP,"boss_star_headspin",2.4f),1f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<int>(OnBossAnimTrigger),(int)ANIM.ANGER),3.5f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(DoBossDieAngerFlyAnim),4.5f);
 						_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Func<sfx.lookup.SFXEvent,Channel>(_mode.PlaySFX),_mode.bossNoSFX),3.5f);
@@ -1079,13 +1079,13 @@ namespace game.entities.enemy
 		}
 		private void DoBossDieAngerFlyAnim()
 		{
-			_mode.PlayAnimFXMove(GetPos(), 41,0,3,"boss_anger", new Vector3(GetPos().x,GetPos().y,580),1.0f);
+			_mode.PlayAnimFXMove(GetPos(), (int)PoolManager.FXCAT.BOSS_ANIM,0,(int)GameMode.WorldOrder.FX_TOP,"boss_anger", new Vector3(GetPos().x,GetPos().y,580),1.0f);
 			_mode.PlaySFX(_mode.bossTakeOffSFX);
 			Die();
 		}
 		private void DoBossFinalAnim()
 		{
-			_mode.PlayAnimFXMove(GetPos(), 41,0,3,"boss_anger", GetPos() + new Vector3(0,0,20),0.5f);
+			_mode.PlayAnimFXMove(GetPos(), (int)PoolManager.FXCAT.BOSS_ANIM,0,(int)GameMode.WorldOrder.FX_TOP,"boss_anger", GetPos() + new Vector3(0,0,20),0.5f);
 			SetPos(GetPos() + new Vector3(0,0,20));
 			SetWayPoint(Vector3.one,0);
 			HideGO();
@@ -1094,7 +1094,7 @@ namespace game.entities.enemy
 		
 		private void TempBossFinalMove()
 		{
-			_mode.PlayAnimFX(GetPos() + new Vector3(-160,0,0), 42,0,3,"boss_holder_death");
+			_mode.PlayAnimFX(GetPos() + new Vector3(-160,0,0), (int)PoolManager.FXCAT.BOSS_DEATH,0,(int)GameMode.WorldOrder.FX_TOP,"boss_holder_death");
 			HideGO();
 		}
 		public void OnSpawnerHit()
@@ -1102,10 +1102,10 @@ namespace game.entities.enemy
 			Vector3 tempPos = GetPos();
 			tempPos.x+=Random.Range(-3f,3f);
 			tempPos.z+=50f;
-			_mode.PlayAnimFX(tempPos, 14,0,3,"coin_bounce");
+			_mode.PlayAnimFX(tempPos, (int)PoolManager.FXCAT.COIN_BOUNCE,0,(int)GameMode.WorldOrder.FX_TOP,"coin_bounce");
 			tempPos.z+=15;
 			tempPos.y-=20;
-			_mode.PlayDelayedFX(tempPos,4,3,2,0.5f);
+			_mode.PlayDelayedFX(tempPos,(int)PoolManager.FXCAT.COMBINE,3,(int)GameMode.WorldOrder.FX,0.5f);
 			_mode.GetUpdateMgr().AddTimedAction(new TimedAction(new System.Action<Vector3>(_mode.PlaySpawnerHitSFX),tempPos),0.5f);
 			_mode.PlaySFX(_mode.bossHitSFX);
 			_mode.AddCoins(1);
@@ -1122,52 +1122,52 @@ namespace game.entities.enemy
 			{
 				case ANIM.IDLE:
 				{
-					_anim.PlayLoop("boss_idle",BOSS_ANIM_LAYER);
+					_anim.PlayLoop("boss_idle",BOSS_ANIM_PRIORITY);
 					break;
 				}
 				case ANIM.HIT:
 				{
 					_visual.GetTopAnimation().Stop("boss_hit");
-					_anim.PlayOnce("boss_hit",0.5f,BOSS_ANIM_LAYER);
+					_anim.PlayOnce("boss_hit",0.5f,BOSS_ANIM_PRIORITY);
 					break;
 				}
 				case ANIM.INTRO:
 				{
-					_anim.PlayLoop("boss_idle",BOSS_ANIM_LAYER);
-					_anim.PlayOnce("boss_intro",1.5f,BOSS_ANIM_LAYER);
+					_anim.PlayLoop("boss_idle",BOSS_ANIM_PRIORITY);
+					_anim.PlayOnce("boss_intro",1.5f,BOSS_ANIM_PRIORITY);
 					break;
 				}
 				case ANIM.ANGER:
 				{
-					_anim.PlayLoop("boss_anger",BOSS_ANIM_LAYER);
+					_anim.PlayLoop("boss_anger",BOSS_ANIM_PRIORITY);
 					break;
 				}
 				case ANIM.DIZZY:
 				{
-					_anim.PlayLoop("boss_headspin",BOSS_ANIM_LAYER);
-					_anim.PlayOnce("boss_hit_final",1.0f,BOSS_ANIM_LAYER);
+					_anim.PlayLoop("boss_headspin",BOSS_ANIM_PRIORITY);
+					_anim.PlayOnce("boss_hit_final",1.0f,BOSS_ANIM_PRIORITY);
 					break;	
 				}
 				case ANIM.DEATH:
 				{
-					_anim.PlayLoop("boss_death",BOSS_ANIM_LAYER);
+					_anim.PlayLoop("boss_death",BOSS_ANIM_PRIORITY);
 					break;
 				}
 				case ANIM.DOOR_OPEN:
 				{
-					_secAnim.PlayLoop("boss_door_idle_open",BOSS_ANIM_LAYER);
-					_secAnim.PlayOnce("boss_door_open",0.5f,BOSS_ANIM_LAYER);
+					_secAnim.PlayLoop("boss_door_idle_open",BOSS_ANIM_PRIORITY);
+					_secAnim.PlayOnce("boss_door_open",0.5f,BOSS_ANIM_PRIORITY);
 					break;
 				}
 				case ANIM.DOOR_CLOSE:
 				{
-					_secAnim.PlayLoop("boss_door_idle_close",BOSS_ANIM_LAYER);
-					_secAnim.PlayOnce("boss_door_close",0.5f,BOSS_ANIM_LAYER);
+					_secAnim.PlayLoop("boss_door_idle_close",BOSS_ANIM_PRIORITY);
+					_secAnim.PlayOnce("boss_door_close",0.5f,BOSS_ANIM_PRIORITY);
 					break;
 				}
 				case ANIM.DOOR_CLOSE_IDLE:
 				{
-					_secAnim.PlayLoop("boss_door_idle_close",BOSS_ANIM_LAYER);
+					_secAnim.PlayLoop("boss_door_idle_close",BOSS_ANIM_PRIORITY);
 					break;
 				}
 				default:
@@ -1182,13 +1182,12 @@ namespace game.entities.enemy
 			Vector3 tempPos = GetPos();
 			tempPos.z-=10;
 			tempPos.x-=160;
-			_mode.PlayDelayedFX(tempPos, 13,0,2,0.5f);
+			_mode.PlayDelayedFX(tempPos, (int)PoolManager.FXCAT.BOSS_GATE_OPEN,0,(int)GameMode.WorldOrder.FX,0.5f);
 		}
 		
-		public void PlayFX(Vector3 fx, Vector3 pos)
+		public void PlayFX(Vector3 fx, Vector3 offset)
 		{
-			Vector3 tempPos = GetPos() + pos;
-				_mode.PlayFX(tempPos,(int)fx.x,(int)fx.y, (int)fx.z);
+				_mode.PlayFX(GetPos() + offset,(int)fx.x,(int)fx.y, (int)fx.z);
 		}
 		
 		public void PlaySFX(sfx.lookup.SFXEvent sfx){
@@ -1201,7 +1200,7 @@ namespace game.entities.enemy
 				case TYPE_FIRE_BOMB:
 					StopLoopingSFX();
 					HideFire();
-					_mode.PlayFX(GetPos() + new Vector3(0,0,45),5,0,2);
+					_mode.PlayFX(GetPos() + new Vector3(0,0,45),(int)PoolManager.FXCAT.COMBINEBAD,0,(int)GameMode.WorldOrder.FX);
 					_visual.GetTopAnimation().Play(_fallingSecondaryAnim);
 					_visual.GetTopAnimation()[_fallingSecondaryAnim].time = 0;
 					break;
