@@ -1,3 +1,4 @@
+using game.level;
 using sfx.lookup;
 using UnityEngine;
 
@@ -12,7 +13,7 @@ namespace game.entities.enemy.action
 		public override bool DoBubble(Bubble b)
 		{
 			_e.Die();
-			_e.SpawnEnemy(1);
+			_e.SpawnEnemy((int)Spawn.TYPE.N);
 			b.animOnDeath = false;
 			return true;
 		}

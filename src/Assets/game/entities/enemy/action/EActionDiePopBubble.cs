@@ -1,3 +1,4 @@
+using game.level;
 using sfx.lookup;
 
 namespace game.entities.enemy.action
@@ -12,12 +13,12 @@ namespace game.entities.enemy.action
 		{
 			switch (e.type)
 			{
-				case 12:
-				case 14:
+				case (int)EnemyType.BOMB:
+				case (int)EnemyType.ELEC:
 					_e.Die();
 					e.Die();
 					break;
-				case 13:
+				case (int)Spawn.TYPE.BIGBOMB:
 				default:
 					e.ClearBubble();
 					_e.Die();

@@ -1,3 +1,4 @@
+	using game.level;
 	using UnityEngine;
 	using sfx.lookup;
 namespace game.entities.enemy.action
@@ -12,14 +13,14 @@ namespace game.entities.enemy.action
 		{
 			switch (e.type)
 			{
-				case 13:
+				case (int)Spawn.TYPE.BIGBOMB:
 					// other enemy bubble, i am the key. i get freed, i can pop it.
 					_e.Die();
 					e.ClearBubble();
 					break;
-				case 12:
-				case 14:
-					if (_e.type != 11 && _e.type != 13)
+				case (int)EnemyType.BOMB:
+				case (int)EnemyType.ELEC:
+					if (_e.type != (int)Spawn.TYPE.SPIKE && _e.type != (int)Spawn.TYPE.BIGBOMB)
 					{
 						_e.Die();
 					}

@@ -1,3 +1,4 @@
+using game.level;
 using sfx.lookup;
 using UnityEngine;
 namespace game.entities.enemy.action
@@ -12,7 +13,7 @@ namespace game.entities.enemy.action
 		{
 			switch (e.type)
 			{
-				case 13:
+				case (int)Spawn.TYPE.BIGBOMB:
 					// other enemy bubble, i get freed, i pop it.
 					_e.Die();
 					e.ClearBubble();

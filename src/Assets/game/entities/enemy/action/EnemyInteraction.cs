@@ -16,45 +16,45 @@ namespace game.entities.enemy.action
 		{
 			switch (e.type)
 			{
-				case 1:
+				case (int)Spawn.TYPE.N:
 					// i am either the same type or the other one, we can either merge or die.
-					if (_e.type == 1)
+					if (_e.type == (int)Spawn.TYPE.N)
 					{
 						DoSameHit(e);
 						return;
 					}
-					else if (_e.type == 3)
+					else if (_e.type == (int)Spawn.TYPE.FOODFIRE)
 					{
 						DoDiffHit(e);
 						return;
 					}
 					break;
 
-				case 3:
+				case (int)Spawn.TYPE.FOODFIRE:
 					// i am either the other type or the same one, we can either merge or die.
-					if (_e.type == 1)
+					if (_e.type == (int)Spawn.TYPE.N)
 					{
 						DoDiffHit(e);
 						return;
 					}
-					else if (_e.type == 3)
+					else if (_e.type == (int)Spawn.TYPE.FOODFIRE)
 					{
 						DoSameHit(e);
 						return;
 					}
 					break;
-				case 12:
-				case 14:
+				case (int)EnemyType.BOMB:
+				case (int)EnemyType.ELEC:
 					// i was hit by a killing enemy:
 					// both cases are the same, unless resisted with protection
-					if (_e.type != 11 
-						&& _e.type != 13)
+					if (_e.type != (int)Spawn.TYPE.SPIKE 
+						&& _e.type != (int)Spawn.TYPE.BIGBOMB)
 					{
 						_e.Die();
 					}
 					e.Die();
 					return;
-				case 13:
+				case (int)Spawn.TYPE.BIGBOMB:
 					// the other guy is a bubble, i die. he just frees himself.
 					_e.Die();
 					e.ClearBubble();
@@ -84,7 +84,7 @@ namespace game.entities.enemy.action
 				// no combination. we die.
 				e.OnCombineBad();
 				e.Die();
-				e.SpawnEnemy(10);
+				e.SpawnEnemy((int)Spawn.TYPE.POISON);
 			}
 			
 			// we always die
@@ -101,7 +101,7 @@ namespace game.entities.enemy.action
 				// we combine :)
 				e.OnCombine();
 				e.Die();
-				e.SpawnEnemy(5);
+				e.SpawnEnemy((int)Spawn.TYPE.DONUT);
 			}
 			else
 			{
@@ -109,7 +109,7 @@ namespace game.entities.enemy.action
 				// no combination. we die.
 				e.OnCombineBad();
 				e.Die();
-				e.SpawnEnemy(10);
+				e.SpawnEnemy((int)Spawn.TYPE.POISON);
 			}
 			
 			// we always die

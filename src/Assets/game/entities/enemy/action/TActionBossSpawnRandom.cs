@@ -80,51 +80,51 @@ namespace game.entities.enemy.action
 							break;
 					}
 					
-					int sc = Random.Range(0, 4);
-					int ch = Random.Range(0, 100);
-					float wpos = _e.elapsedTime / _e.moveTime;
-					int type = 9;
+					int color = Random.Range(0, 4);
+					int roll = Random.Range(0, 100);
+					float percent = _e.elapsedTime / _e.moveTime;
+					int type = (int)EnemyType.FIRE;
 					if (_nextRandSlot != _e.slotPos)
 					{
 						_offSlotSpawnCount++;
 						if (_offSlotSpawnCount >= 2)
 						{
-							_e.SpawnEnemy(9, sc, _e.slotPos, wpos + 0.01F, true);
+							_e.SpawnEnemy((int)EnemyType.FIRE, color, _e.slotPos, percent + 0.01F, true);
 							_offSlotSpawnCount = 0;
 							_e.OnBossAnimTrigger((int)Enemy.ANIM.DOOR_OPEN);
 						}
 
-						wpos = 0.0F;
-						if (ch < 20 && _e.bossDifficulty > (int)DIFF.EASY_2)
+						percent = 0.0F;
+						if (roll < 20 && _e.bossDifficulty > (int)DIFF.EASY_2)
 						{
 							// spawn the hard enemy
-							type = 3;
+							type = (int)Spawn.TYPE.FOODFIRE;
 						}
-						else if (ch < 40)
+						else if (roll < 40)
 						{
-							type = 1;
+							type = (int)Spawn.TYPE.N;
 						}
-						else if (ch < 80)
+						else if (roll < 80)
 						{
 							// spawn two extra enemies, give player time to react.
-							_e.SpawnEnemy(type, sc, _nextRandSlot, wpos + .03f, false);
-							_e.SpawnEnemy(type, sc, _nextRandSlot, wpos + .05f, false);
+							_e.SpawnEnemy(type, color, _nextRandSlot, percent + .03f, false);
+							_e.SpawnEnemy(type, color, _nextRandSlot, percent + .05f, false);
 						}
 					}
 					else
 					{
-						if (ch < 85)
+						if (roll < 85)
 						{
 							// spawn two extra enemies, give player time to react.
-							_e.SpawnEnemy(type, sc, _nextRandSlot, wpos + .03f, false);
-							_e.SpawnEnemy(type, sc, _nextRandSlot, wpos + .05f, false);
+							_e.SpawnEnemy(type, color, _nextRandSlot, percent + .03f, false);
+							_e.SpawnEnemy(type, color, _nextRandSlot, percent + .05f, false);
 						}
 						_e.OnBossAnimTrigger((int)Enemy.ANIM.DOOR_OPEN);
 						_offSlotSpawnCount = 0;
 					}
 
 					// always spawn the enemy that is selected.
-					_e.SpawnEnemy(type, sc, _nextRandSlot, wpos + .01f, _nextRandSlot == _e.slotPos);
+					_e.SpawnEnemy(type, color, _nextRandSlot, percent + .01f, _nextRandSlot == _e.slotPos);
 					_nextRandSlot = Random.Range(0, 4);
 
 					if (_spawnInBossLaneChance > Random.Range(0F, 1F))
