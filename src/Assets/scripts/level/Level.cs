@@ -72,7 +72,7 @@ namespace game.level
 
 		public void StartSpawns(float percentStart)
 		{
-			_spawnStep = (float)60 / _bpm;
+			_spawnStep = 60f / _bpm;
 			_spawnPattern = _in;
 			_in.StartSpawns(_bpm);
 			_auto.StartSpawns(_bpm);
@@ -174,11 +174,11 @@ namespace game.level
 			bool isParsingPattern = false;
 			bool isParsingWave = false;
 
-			string motif;
-			while ((motif = sr.ReadLine()) != null)
+			string line;
+			while ((line = sr.ReadLine()) != null)
 			{
 
-				string[] split = motif.Split(new char[] {' '});
+				string[] split = line.Split(new char[] {' '});
 				
 				switch (split[0])
 				{
@@ -234,12 +234,12 @@ namespace game.level
 						if (isParsingPattern)
 						{
 							// inside a pattern, accept input waves
-							_patterns[_patterns.Count - 1].AddWave(motif);
+							_patterns[_patterns.Count - 1].AddWave(line);
 						}
 						else if (isParsingWave)
 						{
 							// inside a wave, accept enemy spawn data
-							if (!_waves[_waves.Count - 1].AddSpawn(motif))
+							if (!_waves[_waves.Count - 1].AddSpawn(line))
 							{
 								Debug.Log("Error! Level did not parse wave (" + _waves[_waves.Count - 1].id + ") successfully.");
 							}

@@ -79,7 +79,7 @@ namespace game.level
 			_wavesToSpawn = new List<Wave> ();
 
 			if (auto == true) {	//if auto == true (ie patterns are random)
-				int time1 = ((int)time) * bpm;
+				int targetLength = ((int)time) * bpm;
 				int spawnedTime = 0;
 				
 				if (!_waves.Exists (e => e.weight > 0 && e.wave.length > 0)) {
@@ -87,7 +87,7 @@ namespace game.level
 					return;
 				}
 				
-				while (spawnedTime < time1) {
+				while (spawnedTime < targetLength) {
 					int r = UnityEngine.Random.Range (0, _totalWeight);
 					
 					int w = 0;
