@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using update;
 
 namespace game.screens
@@ -10,9 +9,9 @@ namespace game.screens
 		{
 			_inter = _mode.GetGUIManager().GetInterface("models/gui/interface/buystarcake");
 			
-			_inter.AddCallBack(0,(Action)OnBuyStarcakeClick);
-			_inter.AddCallBack(1,(Action)OnOpenShopClick);
-			_inter.AddCallBack(2,(Action)OnCloseClick);
+			_inter.AddCallBack(0,OnBuyStarcakeClick);
+			_inter.AddCallBack(1,OnOpenShopClick);
+			_inter.AddCallBack(2,OnCloseClick);
 		}
 		
 		public override void Dispose()

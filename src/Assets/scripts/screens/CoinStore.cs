@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using update;
 
 namespace game.screens
@@ -10,11 +9,11 @@ namespace game.screens
 		{
 			_inter = _mode.GetGUIManager().GetInterface("models/gui/interface/coinstore");
 			
-			_inter.AddCallBack(0,(Action)OnCloseClick);
-			_inter.AddCallBack(1,(Action)OnBuyCoins1Click);
-			_inter.AddCallBack(2,(Action)OnBuyCoins2Click);
-			_inter.AddCallBack(3,(Action)OnBuyCoins3Click);
-			_inter.AddCallBack(4,(Action)OnEarnCoinsx2Click);
+			_inter.AddCallBack(0,OnCloseClick);
+			_inter.AddCallBack(1,OnBuyCoins1Click);
+			_inter.AddCallBack(2,OnBuyCoins2Click);
+			_inter.AddCallBack(3,OnBuyCoins3Click);
+			_inter.AddCallBack(4,OnEarnCoinsx2Click);
 		}
 		
 		public override void Dispose()

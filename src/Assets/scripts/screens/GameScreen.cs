@@ -34,11 +34,11 @@ namespace game.screens
 		
 		protected void AddAnimsToGO( GameObject go, float w, float h )
 		{
-			AddAnimToGO(go, 6, w, h, false );
-			AddAnimToGO(go, 1, w, h, false );
-			AddAnimToGO(go, 3, w, h, false );
-			AddAnimToGO(go, 12, w, h, false );
-			AddAnimToGO(go, 13, w, h, true );
+			AddAnimToGO(go, (int)gui.Manager.ANIM.POP_IN_2D, w, h, false );
+			AddAnimToGO(go, (int)gui.Manager.ANIM.BREATHE_2D, w, h, false );
+			AddAnimToGO(go, (int)gui.Manager.ANIM.BREATHE_2D_PRESSED, w, h, false );
+			AddAnimToGO(go, (int)gui.Manager.ANIM.POP_PRESS_2D, w, h, false );
+			AddAnimToGO(go, (int)gui.Manager.ANIM.POP_DEPRESS_2D, w, h, true );
 		}
 		
 		protected void AddAnimToVisual( Visual v, int anim, bool stop )
@@ -56,8 +56,8 @@ namespace game.screens
 		
 		protected void AddActionsToButton(gui.Button b)
 		{
-			b.SetOnAction(3, new Action<gui.Button>(OnButtonEnter), b);
-			b.SetOnAction(2, new Action<gui.Button>(OnButtonLeave), b);
+			b.SetOnAction((int)gui.Button.ACTION.ENTER, new Action<gui.Button>(OnButtonEnter), b);
+			b.SetOnAction((int)gui.Button.ACTION.LEAVE, new Action<gui.Button>(OnButtonLeave), b);
 		}
 		
 		protected void OnButtonEnter(gui.Button b)
@@ -67,9 +67,9 @@ namespace game.screens
 			else
 				_mode.PlaySFX(_mode.buttonDownArrowSFX);
 			
-			float t = b.PlayAnim(_mode.GetGUIManager().GetClipName(12));
+			float t = b.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_PRESS_2D));
 			StopBTA();
-			_bTA = new TimedAction(new Func<string,float>(b.PlayAnim),_mode.GetGUIManager().GetClipName(3));
+			_bTA = new TimedAction(new Func<string,float>(b.PlayAnim),_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D_PRESSED));
 			AddTA(_bTA, t);
 		}
 		
@@ -90,9 +90,9 @@ namespace game.screens
 					_mode.PlaySFX(_mode.buttonUpSFX);
 			}
 
-			float t = b.PlayAnim(_mode.GetGUIManager().GetClipName(13));
+			float t = b.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_DEPRESS_2D));
 			StopBTA();
-			_bTA = new TimedAction(new Func<string,float>(b.PlayAnim),_mode.GetGUIManager().GetClipName(1));
+			_bTA = new TimedAction(new Func<string,float>(b.PlayAnim),_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D));
 			AddTA(_bTA, t);
 		}
 		

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using update;
 
 using gui;
@@ -15,7 +14,7 @@ namespace game.screens
 			_mode = mode;
 			
 			_inter = _mode.GetGUIManager().GetInterface("models/gui/interface/helpdialog");
-			_inter.AddCallBack(0,(System.Action)OnOkClick);
+			_inter.AddCallBack(0,OnOkClick);
 		}
 		
 		public override void Dispose()

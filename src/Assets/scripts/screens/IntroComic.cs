@@ -14,7 +14,7 @@ namespace game.screens
 		public IntroComic( GameMode mode ) : base( mode )
 		{
 			_inter = _mode.GetGUIManager().GetInterface("models/gui/interface/introcomic");
-			_inter.AddCallBack(1,(Action)OnPlayClicked);
+			_inter.AddCallBack(1,OnPlayClicked);
 
 			AddAnimsToButton(_inter,1);
 
@@ -36,7 +36,7 @@ namespace game.screens
 			
 			gui.Button b = (gui.Button)_inter.GetChild(1);
 			
-			b.SetFlag(1);
+			b.SetFlag((int)gui.Entity.FLAG.DISABLED);
 			SetTransformScale(b.GetGameObject().transform,0);
 			
 			_mode.PlaySFX(_mode.introComicSleepingSFX);
@@ -47,14 +47,14 @@ namespace game.screens
 			AddTA(new TimedAction(new Func<sfx.lookup.SFXEvent,sfx.playback.Channel>(_mode.PlaySFX),_mode.introComicFlyAwaySFX),7.75f);
 			
 			//play anim
-			string inAnim = _mode.GetGUIManager().GetClipName(6);
-			string outAnim = _mode.GetGUIManager().GetClipName(1);
+			string inAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+			string idleAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 			float animDelay = 10f;
 			
 			AddTA(new TimedAction(new Action(EnableNextButton)),animDelay-0.1f);
 			AddTA(new TimedAction(new Func<string,float>(b.PlayAnim),inAnim),animDelay);
 			AddTA(new TimedAction(new Func<sfx.lookup.SFXEvent,sfx.playback.Channel>(_mode.PlaySFX),_mode.spawnerSpawnSFX),animDelay);
-			AddTA(new TimedAction(new Func<string,float>(b.PlayAnim),outAnim),animDelay+0.8f);
+			AddTA(new TimedAction(new Func<string,float>(b.PlayAnim),idleAnim),animDelay+0.8f);
 			AddTA(new TimedAction(new Action(OnAnimFinished)),animDelay+0.4f);
 		}
 		
@@ -66,7 +66,7 @@ namespace game.screens
 		private void EnableNextButton()
 		{
 			gui.Button b = (gui.Button)_inter.GetChild(1);
-			b.ClearFlag(1);
+			b.ClearFlag((int)gui.Entity.FLAG.DISABLED);
 		}
 		
 		public bool Click( Vector3 hitPoint )
@@ -77,8 +77,8 @@ namespace game.screens
 			{
 				EnableNextButton();
 				gui.Button b = (gui.Button)_inter.GetChild(1);
-				string outAnim = _mode.GetGUIManager().GetClipName(1);
-				b.PlayAnim(outAnim);
+				string idleAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
+				b.PlayAnim(idleAnim);
 				((Visual)_inter.GetChild(0)).GetGameObject().animation["intro_comic_in"].time = 12f;
 				_mode.GetUpdateMgr().StopTimedActions(_sequenceCategory);
 				return true;
@@ -102,8 +102,8 @@ namespace game.screens
 				{
 					EnableNextButton();
 					gui.Button b = (gui.Button)_inter.GetChild(1);
-					string outAnim = _mode.GetGUIManager().GetClipName(1);
-					b.PlayAnim(outAnim);
+					string idleAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
+					b.PlayAnim(idleAnim);
 					((Visual)_inter.GetChild(0)).GetGameObject().animation["intro_comic_in"].time = 12f;
 					_mode.GetUpdateMgr().StopTimedActions(_sequenceCategory);
 				}
