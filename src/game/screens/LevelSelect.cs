@@ -27,7 +27,7 @@ namespace game.screens
 		gui.Button _navRight;
 		gui.Button[] _slots = new gui.Button[10];
 		gui.Draggable[] _planets;
-		gui.Switch[] _dots = new gui.Switch[4];
+		gui.Switch[] _dots = new gui.Switch[WorldManager.NUM_WORLDS];
 		gui.Draggable _planet;
 		gui.Switch _soundSwitch;
 		gui.Switch _musicSwitch;
@@ -50,7 +50,7 @@ namespace game.screens
 			
 			for (int i = 0; i < _slots.Length; i++) 
 			{
-				if (i < 8)
+				if (i < WorldManager.NUM_LEVELS)
 				{
 					if (i == 4 || i == 7)
 					{
@@ -65,11 +65,11 @@ namespace game.screens
 				else
 				{
 					_slots[i] = (gui.Button)_mode.GetGUIManager().GetEntity( "models/gui/interface/levelselect/levelslotbonus.btn" );
-					_slots[i].SetValue( "B" + (i + 1 - 8).ToString() );
+					_slots[i].SetValue( "B" + (i + 1 - WorldManager.NUM_LEVELS).ToString() );
 				}
 				
-				_slots[i].SetPos( GetAdjustedSlotPos( i < 8 ? i : i - 8, i >= 8 ) );
-				_slots[i].SetSize( new Vector3( SLOT_SIZE.x, SLOT_SIZE.y, SLOT_SIZE.z ) );
+				_slots[i].SetPos( GetAdjustedSlotPos( i < WorldManager.NUM_LEVELS ? i : i - WorldManager.NUM_LEVELS, i >= WorldManager.NUM_LEVELS ) );
+				_slots[i].SetSize( SLOT_SIZE );
 				_slots[i].TriggerSetDataComplete();
 				_slots[i].SetOnAction( (int)gui.Button.ACTION.CLICK, new Action<int>( OnLevelSlotClick ), i );
 				_slots[i].clickSFX = _mode.buttonUpNiceSFX;
@@ -106,7 +106,7 @@ namespace game.screens
 			
 			_levelIndicator = _mode.poolMgr.GetFX( (int)PoolManager.FXCAT.LEVEL_INDICATOR, 0 );
 			
-			_planets = new gui.Draggable[4];
+			_planets = new gui.Draggable[WorldManager.NUM_WORLDS];
 			
 			for (int i = 0; i < _planets.Length; i++) 
 			{
@@ -162,7 +162,7 @@ namespace game.screens
 			float angle = index * -25f - 40;
 			if (index >= NUM_COLS)
 			{
-				angle = (index - 5) * 25f + 40;
+				angle = (index - NUM_COLS) * 25f + 40;
 				return SLOT_POS + GetCircularPos( 180 + angle, 150);
 			}
 			return SLOT_POS + GetCircularPos( 180 + angle, 150 );
@@ -240,7 +240,7 @@ namespace game.screens
 					int index = level - 1;
 					if (bonus)
 					{
-						index += 8;
+						index += WorldManager.NUM_LEVELS;
 					}
 					_slots[index].SetState( "pressed" );
 					UpdateClickedSlotData( index );
@@ -258,16 +258,16 @@ namespace game.screens
 							
 							if (level == numLevels)
 							{
-								if (level == 8)
+								if (level == WorldManager.NUM_LEVELS)
 								{
 									//special unlocking for boss level, unlock world then level
 									_slots[index+1].SetState( "locked" );
 									_slots[index+2].SetState( "locked" );
-									AddTA( new TimedAction( new Action<int, int, bool>( UnlockLevel ), index+1 - 8, index+1, true ), time );
-									AddTA( new TimedAction( new Action<int, int, bool>( UnlockLevel ), index+2 - 8, index+2, true ), time + 0.3f );
+									AddTA( new TimedAction( new Action<int, int, bool>( UnlockLevel ), index+1 - WorldManager.NUM_LEVELS, index+1, true ), time );
+									AddTA( new TimedAction( new Action<int, int, bool>( UnlockLevel ), index+2 - WorldManager.NUM_LEVELS, index+2, true ), time + 0.3f );
 									time += 0.9f;
 									
-									if (_world == 4) //last planet
+									if (_world == WorldManager.NUM_WORLDS) //last planet
 									{
 										time += 1;
 										AddTA( new TimedAction( BossDeathAnim ), time );
@@ -283,7 +283,7 @@ namespace game.screens
 										time += 0.3f;
 										time += 0.2f;
 										
-										AddTA( new TimedAction( new Action<Vector3, int, int, int, string>( _mode.PlayAnimFX ), Vector3.zero, 20, 0, (int)GameMode.WorldOrder.MENUS, "boss_levelselect_fly_in" ), time);
+										AddTA( new TimedAction( new Action<Vector3, int, int, int, string>( _mode.PlayAnimFX ), Vector3.zero, (int)PoolManager.FXCAT.LEVELSELECT_BOSS_FLY, 0, (int)GameMode.WorldOrder.MENUS, "boss_levelselect_fly_in" ), time);
 										AddTA( new TimedAction( new Func<SFXEvent, float, Channel>( _mode.PlaySFX ), _mode.flyIntoPlanetSFX, 0.12f), time);
 										time += 1.0f;
 										AddTA( new TimedAction( new Func<SFXEvent, float, Channel>( _mode.PlaySFX ), _mode.evilLaughPlanetSFX, 0.12f), time);
@@ -324,7 +324,7 @@ namespace game.screens
 			{
 				//do the first time animation
 				_mode.DoLevelTransitionOut( _mode.levelTransSolid );
-				AddTA( new TimedAction( new Action<Vector3, int, int, int, string>( _mode.PlayAnimFX ), Vector3.zero, 20, 0, (int)GameMode.WorldOrder.MENUS, "boss_levelselect_fly_in" ), 0.5f);
+				AddTA( new TimedAction( new Action<Vector3, int, int, int, string>( _mode.PlayAnimFX ), Vector3.zero, (int)PoolManager.FXCAT.LEVELSELECT_BOSS_FLY, 0, (int)GameMode.WorldOrder.MENUS, "boss_levelselect_fly_in" ), 0.5f);
 				AddTA( new TimedAction( new Func<SFXEvent, float, Channel>( _mode.PlaySFX ), _mode.flyIntoPlanetSFX, 0.12f), 0.5f);
 				AddTA( new TimedAction( new Func<SFXEvent, float, Channel>( _mode.PlaySFX ), _mode.evilLaughPlanetSFX, 0.12f), 1.5f);
 				string clip = _mode.GetGUIManager().GetClipName( InterfaceLevelSelect.CLIP_WORLD_1_POP );
@@ -600,7 +600,7 @@ namespace game.screens
 		void AnimDoShow( int dir, float planetShootOffTime, bool forceShowLock )
 		{
 			//animate the planet
-			if (_world + dir < 1 || _world + dir > 4)
+			if (_world + dir < 1 || _world + dir > WorldManager.NUM_WORLDS)
 			{
 				//outside of the world bounds, don't bother with the slide
 				_planet.OnCancel();
@@ -717,7 +717,7 @@ namespace game.screens
 					}
 					if (i >= numLevels)
 					{
-						_slots[i].SetValue( "B" + (i + 1 - 8 + (_world - 1) * 2).ToString() );
+						_slots[i].SetValue( "B" + (i + 1 - WorldManager.NUM_LEVELS + (_world - 1) * 2).ToString() );
 						if (numUnlocked < numLevels)
 						{
 							_slots[i].SetFlag( (int)gui.Entity.FLAG.DISABLED );
@@ -741,7 +741,7 @@ namespace game.screens
 					}
 					else
 					{
-						_slots[i].SetValue( (i + 1 + (_world - 1) * 8).ToString() );
+						_slots[i].SetValue( (i + 1 + (_world - 1) * WorldManager.NUM_LEVELS).ToString() );
 						if (i > numUnlocked)
 						{
 							_slots[i].SetFlag( (int)gui.Entity.FLAG.DISABLED );
@@ -782,7 +782,7 @@ namespace game.screens
 			{
 				_navLeft.ClearFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
-			if (_world == 4)
+			if (_world == WorldManager.NUM_WORLDS)
 			{
 				_navRight.SetFlag( (int)gui.Entity.FLAG.DISABLED );
 			}
@@ -807,7 +807,7 @@ namespace game.screens
 			{
 				EnableShowEntity( _navLeft );
 			}
-			if (_world == 4)
+			if (_world == WorldManager.NUM_WORLDS)
 			{
 				DisableHideEntity( _navRight );
 			}
