@@ -186,14 +186,14 @@ namespace gui
             if (_marker != null)
             {
                 UnityEngine.Vector3 size = _bg.GetSize();
-                UnityEngine.Vector3 ratio = new UnityEngine.Vector3(
+                UnityEngine.Vector3 markerPos = new UnityEngine.Vector3(
                     size.x * _desc.ratio.x * percent - size.x / 2,
                     2,
                     size.z * _desc.ratio.z * percent - size.z / 2);
-                ratio.x = (int)(ratio.x + 0.5f);
-                ratio.y = (int)(ratio.y + 0.5f);
-                ratio.z = (int)(ratio.z + 0.5f);
-                _marker.SetPos(ratio);
+                markerPos.x = (int)(markerPos.x + 0.5f);
+                markerPos.y = (int)(markerPos.y + 0.5f);
+                markerPos.z = (int)(markerPos.z + 0.5f);
+                _marker.SetPos(markerPos);
             }
         }
 

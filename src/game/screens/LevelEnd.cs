@@ -116,18 +116,18 @@ namespace game.screens
 			AddActionsToButton((Button) _interFail.GetChild(1));
 
 			// Pass hide animations.
-			AddAnimToGO(_winBlackGradient.GetGameObject(), 9, 960f, 960f, true);
-			AddAnimToVisual(_winStarPanel							, 6, true);
-			AddAnimToGO(_winWorldText.GetGameObject()				, 6, _winWorldText.GetSizeX(), _winWorldText.GetSizeZ(), true);
-			AddAnimToGO(_winCoinsPanel.GetGameObject()				, 6, _winCoinsPanel.GetSize().x, _winCoinsPanel.GetSize().z, true);
+			AddAnimToGO(_winBlackGradient.GetGameObject(), (int)gui.Manager.ANIM.LVL_TRANS_FADE_IN, 960f, 960f, true);
+			AddAnimToVisual(_winStarPanel							, (int)gui.Manager.ANIM.POP_IN_2D, true);
+			AddAnimToGO(_winWorldText.GetGameObject()				, (int)gui.Manager.ANIM.POP_IN_2D, _winWorldText.GetSizeX(), _winWorldText.GetSizeZ(), true);
+			AddAnimToGO(_winCoinsPanel.GetGameObject()				, (int)gui.Manager.ANIM.POP_IN_2D, _winCoinsPanel.GetSize().x, _winCoinsPanel.GetSize().z, true);
 
 			// Fail hide animations.
-			AddAnimToGO(_failBlackGradient.GetGameObject()			, 9, 960f, 960f, true);
-			AddAnimToVisual(_failProgressPanel						, 6, true);
-			AddAnimToVisual(_failCoinsPanel							, 6, true);
-			AddAnimToGO(_failProgressBar.GetGameObject()			, 6, 1f, 1f, true);
-			AddAnimToGO(_failWorldText.GetGameObject()				, 6, _failWorldText.GetSizeX(), _failWorldText.GetSizeZ(), true);
-			AddAnimToGO(_failTipText.GetGameObject()				, 6, _failTipText.GetSizeX(), _failTipText.GetSizeZ(), true);
+			AddAnimToGO(_failBlackGradient.GetGameObject()			, (int)gui.Manager.ANIM.LVL_TRANS_FADE_IN, 960f, 960f, true);
+			AddAnimToVisual(_failProgressPanel						, (int)gui.Manager.ANIM.POP_IN_2D, true);
+			AddAnimToVisual(_failCoinsPanel							, (int)gui.Manager.ANIM.POP_IN_2D, true);
+			AddAnimToGO(_failProgressBar.GetGameObject()			, (int)gui.Manager.ANIM.POP_IN_2D, 1f, 1f, true);
+			AddAnimToGO(_failWorldText.GetGameObject()				, (int)gui.Manager.ANIM.POP_IN_2D, _failWorldText.GetSizeX(), _failWorldText.GetSizeZ(), true);
+			AddAnimToGO(_failTipText.GetGameObject()				, (int)gui.Manager.ANIM.POP_IN_2D, _failTipText.GetSizeX(), _failTipText.GetSizeZ(), true);
 
 			// Updatables.
 			_scoreTextUpdate = new TextUpdate();
@@ -198,8 +198,8 @@ namespace game.screens
 				// Setting the text values.
 				_winCoinsText.SetValue("0");
 				if(bonus) {_winWorldText.SetValue("BONUS " + ((_world - 1) * 2 + _level));}
-				else if(_world == 4 && _level == 8) {_winWorldText.SetValue("YOU WIN!");}
-				else {_winWorldText.SetValue("LEVEL " + ((_world - 1) * 8 + _level));}
+				else if(_world == WorldManager.NUM_WORLDS && _level == WorldManager.NUM_LEVELS) {_winWorldText.SetValue("YOU WIN!");}
+				else {_winWorldText.SetValue("LEVEL " + ((_world - 1) * WorldManager.NUM_LEVELS + _level));}
 			}
 			else
 			{
@@ -210,8 +210,8 @@ namespace game.screens
 				// Set the text values.
 				_failCoinsText.SetValue("0");
 				if(bonus) {_failWorldText.SetValue("BONUS " + ((_world - 1) * 2 + _level));}
-				else if(_world == 4 && _level == 8) {_failWorldText.SetValue("FINAL LEVEL");}
-				else {_failWorldText.SetValue("LEVEL " + ((_world - 1) * 8 + _level));}
+				else if(_world == WorldManager.NUM_WORLDS && _level == WorldManager.NUM_LEVELS) {_failWorldText.SetValue("FINAL LEVEL");}
+				else {_failWorldText.SetValue("LEVEL " + ((_world - 1) * WorldManager.NUM_LEVELS + _level));}
 
 				_failProgressBar.SetPercent(_percentDone);
 				if(_percentDone < 0.5f) {_failTipText.SetValue("TRY AGAIN!");}
@@ -255,10 +255,10 @@ namespace game.screens
 
 			_animPlaying = true;
 
-			string anim_in = _mode.GetGUIManager().GetClipName(6);
-			string anim_gui_btn_idle = _mode.GetGUIManager().GetClipName(1);
+			string anim_in = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+			string anim_gui_btn_idle = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 
-			_winBlackGradient.PlayAnim(_mode.GetGUIManager().GetClipName(9));
+			_winBlackGradient.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.LVL_TRANS_FADE_IN));
 
 			AddTA(new TimedAction(new Func<string, float>(_winWorldText.PlayAnimBase), anim_in), 1f);
 			AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudLevelSFX), 1f);
@@ -272,7 +272,7 @@ namespace game.screens
 			{
 				case 1: // 4.84
 					// Heart 3 to star.
-					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(1), 29, 0, 3, "anim_heart_container_1to1"), 2.5f);
+					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(1), (int)PoolManager.FXCAT.HEART_FLY, 0, (int)GameMode.WorldOrder.FX_TOP, "anim_heart_container_1to1"), 2.5f);
 					AddTA(new TimedAction(new Action<float>(HeartFlyScreenShake), 1.34f), 2.5f);
 					AddTA(new TimedAction(new Action<int>(_lHUD.HideHeart), 1), 2.5f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudHeartSwooshSFX), 2.5f);
@@ -281,14 +281,14 @@ namespace game.screens
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), 3.5f);
 					AddTA(new TimedAction(new Action<Transform, float>(SetTransformScale), _winStar1.GetGameObject().transform, STAR_SCALE), 3.5f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar1.PlayAnim), "anim_star_idle"), 4.84f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 30), 3.5f + .46f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 31), 3.5f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), 3.5f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), 3.5f + .46f);
 					AddTA(new TimedAction(StarScreenShake), 3.5f + .46f);
 					nextTimeOffset += 4.84f;
 					break;
 				case 2:
 					// Heart 3 to star.
-					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(2), 29 , 0, 3, "anim_heart_container_2to1"), 2.5f);
+					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(2), (int)PoolManager.FXCAT.HEART_FLY , 0, (int)GameMode.WorldOrder.FX_TOP, "anim_heart_container_2to1"), 2.5f);
 					AddTA(new TimedAction(new Action<float>(HeartFlyScreenShake), 1.59f), 2.5f);
 					AddTA(new TimedAction(new Action<int>(_lHUD.HideHeart), 2), 2.5f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudHeartSwooshSFX), 2.5f);
@@ -297,11 +297,11 @@ namespace game.screens
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), 3.5f);
 					AddTA(new TimedAction(new Action<Transform, float>(SetTransformScale), _winStar1.GetGameObject().transform, STAR_SCALE), 3.5f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar1.PlayAnim), "anim_star_idle"), 4.84f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 30), 3.5f + .46f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 31), 3.5f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), 3.5f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), 3.5f + .46f);
 					AddTA(new TimedAction(StarScreenShake), 3.5f + .46f);
 
-					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(1), 29, 0, 3, "anim_heart_container_1to2"), 2.7f);
+					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(1), (int)PoolManager.FXCAT.HEART_FLY, 0, (int)GameMode.WorldOrder.FX_TOP, "anim_heart_container_1to2"), 2.7f);
 					AddTA(new TimedAction(new Action<int>(_lHUD.HideHeart), 1), 2.7f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudHeartSwooshSFX), 2.7f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar2.PlayAnim), "anim_heart_to_star"), 3.95f);
@@ -309,14 +309,14 @@ namespace game.screens
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), 3.95f);
 					AddTA(new TimedAction(new Action<Transform, float>(SetTransformScale), _winStar2.GetGameObject().transform, STAR_SCALE), 3.95f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar2.PlayAnim), "anim_star_idle"), 5.29f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 30), 3.95f + .46f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 31), 3.95f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), 3.95f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), 3.95f + .46f);
 					AddTA(new TimedAction(StarScreenShake), 3.95f + .46f);
 					nextTimeOffset += 5.29f;
 					break;
 				case 3:
 					// Heart 3 to star.
-					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(3), 29, 0, 3, "anim_heart_container_3to1"), 2.5f);
+					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(3), (int)PoolManager.FXCAT.HEART_FLY, 0, (int)GameMode.WorldOrder.FX_TOP, "anim_heart_container_3to1"), 2.5f);
 					AddTA(new TimedAction(new Action<float>(HeartFlyScreenShake), 1.84f), 2.5f);
 					AddTA(new TimedAction(new Action<int>(_lHUD.HideHeart), 3), 2.5f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudHeartSwooshSFX), 2.5f);
@@ -325,11 +325,11 @@ namespace game.screens
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), 3.5f);
 					AddTA(new TimedAction(new Action<Transform, float>(SetTransformScale), _winStar1.GetGameObject().transform, STAR_SCALE), 3.5f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar1.PlayAnim), "anim_star_idle"), 4.84f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 30), 3.5f + .46f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 31), 3.5f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), 3.5f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), 3.5f + .46f);
 					AddTA(new TimedAction(StarScreenShake), 3.5f + .46f);
 
-					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(2), 29, 0, 3, "anim_heart_container_2to2"), 2.7f);
+					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(2), (int)PoolManager.FXCAT.HEART_FLY, 0, (int)GameMode.WorldOrder.FX_TOP, "anim_heart_container_2to2"), 2.7f);
 					AddTA(new TimedAction(new Action<int>(_lHUD.HideHeart), 2), 2.7f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudHeartSwooshSFX), 2.7f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar2.PlayAnim), "anim_heart_to_star"), 3.95f);
@@ -337,11 +337,11 @@ namespace game.screens
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), 3.95f);
 					AddTA(new TimedAction(new Action<Transform, float>(SetTransformScale), _winStar2.GetGameObject().transform, STAR_SCALE), 3.95f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar2.PlayAnim), "anim_star_idle"), 5.29f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 30), 3.95f + .46f); 
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 31), 3.95f + .46f); 
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), 3.95f + .46f); 
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), 3.95f + .46f); 
 					AddTA(new TimedAction(StarScreenShake), 3.95f + .46f);
 
-					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(1), 29, 0, 3, "anim_heart_container_1to3"), 2.9f);
+					AddTA(new TimedAction(new Action<Vector3, int, int, int, string>(_mode.PlayAnimFX), _lHUD.GetHeartPosMin160f(1), (int)PoolManager.FXCAT.HEART_FLY, 0, (int)GameMode.WorldOrder.FX_TOP, "anim_heart_container_1to3"), 2.9f);
 					AddTA(new TimedAction(new Action<int>(_lHUD.HideHeart), 1), 2.9f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudHeartSwooshSFX), 2.9f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar3.PlayAnim), "anim_heart_to_star"), 4.4f);
@@ -349,8 +349,8 @@ namespace game.screens
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), 4.4f);
 					AddTA(new TimedAction(new Action<Transform, float>(SetTransformScale), _winStar3.GetGameObject().transform, STAR_SCALE), 4.4f);
 					AddTA(new TimedAction(new Func<string, float>(_winStar3.PlayAnim), "anim_star_idle"), 5.74f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, 30), 4.4f + .46f); 
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, 31), 4.4f + .46f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), 4.4f + .46f); 
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), 4.4f + .46f);
 					AddTA(new TimedAction(StarScreenShake), 4.4f + .46f);
 					nextTimeOffset += 5.74f;
 					break;
@@ -395,27 +395,27 @@ namespace game.screens
 			switch(numStars)
 			{
 				case 1:
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 30), nextTimeOffset);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 31), nextTimeOffset);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), nextTimeOffset);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), nextTimeOffset);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), nextTimeOffset);
 					nextTimeOffset += 0.5f;
 					break;
 				case 2:
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 31), nextTimeOffset);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 31), nextTimeOffset + 0.3f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 30), nextTimeOffset);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 30), nextTimeOffset + 0.3f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), nextTimeOffset);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), nextTimeOffset + 0.3f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), nextTimeOffset);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), nextTimeOffset + 0.3f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), nextTimeOffset);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), nextTimeOffset + 0.3f);
 					nextTimeOffset += 0.75f;
 					break;
 				case 3:
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 31), nextTimeOffset);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 31), nextTimeOffset + 0.3f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, 31), nextTimeOffset + 0.6f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, 30), nextTimeOffset);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, 30), nextTimeOffset + 0.3f);
-					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, 30), nextTimeOffset + 0.6f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), nextTimeOffset);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), nextTimeOffset + 0.3f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_GLITTER_VFX), nextTimeOffset + 0.6f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar1.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), nextTimeOffset);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar2.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), nextTimeOffset + 0.3f);
+					AddTA(new TimedAction(new Action<Vector3, int>(_mode.PlayParticleFX), _winStar3.GetPos() + winStarPos, (int)PoolManager.FXCAT.STAR_EXPLODE_VFX), nextTimeOffset + 0.6f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), nextTimeOffset);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), nextTimeOffset + 0.3f);
 					AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudStarFlashSFX), nextTimeOffset + 0.6f);
@@ -462,10 +462,10 @@ namespace game.screens
 
 			_animPlaying = true;
 
-			string anim_in = _mode.GetGUIManager().GetClipName(6);
-			string anim_gui_btn_idle = _mode.GetGUIManager().GetClipName(1);
+			string anim_in = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+			string anim_gui_btn_idle = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 
-			_failBlackGradient.PlayAnim(_mode.GetGUIManager().GetClipName(9));
+			_failBlackGradient.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.LVL_TRANS_FADE_IN));
 
 			AddTA(new TimedAction(new Func<string, float>(_failWorldText.PlayAnimBase), anim_in), 1f);
 			AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudSwoosh1SFX), 1f);
@@ -531,8 +531,8 @@ namespace game.screens
 
 			_animPlaying = true;
 
-			string anim_in = _mode.GetGUIManager().GetClipName(6);
-			string anim_gui_btn_idle = _mode.GetGUIManager().GetClipName(1);
+			string anim_in = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+			string anim_gui_btn_idle = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 
 			AddTA(new TimedAction(new Func<string, float>(_failTipText.PlayAnimBase), anim_in), .2f);
 

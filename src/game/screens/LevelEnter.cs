@@ -42,7 +42,7 @@ namespace game.screens {
 
         protected void AddJiggleToButton(int id) {
             var b = (Button)_inter.GetChild(id);
-            _levelSelect.GetMode().GetGUIManager().AddAnimToGO(b.GetGameObject(), 1, 1f, 1f);
+            _levelSelect.GetMode().GetGUIManager().AddAnimToGO(b.GetGameObject(), (int)gui.Manager.ANIM.BREATHE_2D, 1f, 1f);
         }
 
         public override void Dispose() {
@@ -70,7 +70,7 @@ namespace game.screens {
             if (bonus)
                 _worldText.SetValue("BONUS " + ((_world - 1) * 2 + (_levelIndex + 1)));
             else
-                _worldText.SetValue("LEVEL " + ((_world - 1) * 8 + (_levelIndex + 1)));
+                _worldText.SetValue("LEVEL " + ((_world - 1) * WorldManager.NUM_LEVELS + (_levelIndex + 1)));
 
             if (levelData.completed) {
                 if (levelData.bestStars >= 3) {

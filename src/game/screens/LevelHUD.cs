@@ -93,8 +93,8 @@ namespace game.screens {
             _heart3 = (Visual)_inter.GetChild(17);
             _heartPanel = (Visual)_inter.GetChild(13);
 
-            _leftBtn.SetMode(1);
-            _rightBtn.SetMode(1);
+            _leftBtn.SetMode((int)gui.Button.MODE.DOWN);
+            _rightBtn.SetMode((int)gui.Button.MODE.DOWN);
         }
 
         public override void Dispose() {
@@ -185,9 +185,9 @@ namespace game.screens {
                     _leftBtn.SetPos(_origLeftPos);
                 }
                 else {
-                    var animId = time > .9f ? 1 : 0;
-                    _leftTouchVis.SetPos(_origLeftVisPos + (_clickLeftOffset * animId));
-                    _leftBtn.SetPos(_origLeftPos + (_clickLeftOffset * animId));
+                    var pressedOffset = time > .9f ? 1 : 0;
+                    _leftTouchVis.SetPos(_origLeftVisPos + (_clickLeftOffset * pressedOffset));
+                    _leftBtn.SetPos(_origLeftPos + (_clickLeftOffset * pressedOffset));
                 }
             }
 
@@ -205,9 +205,9 @@ namespace game.screens {
                     _rightBtn.SetPos(_origRightPos);
                 }
                 else {
-                    var animId = time > .9f ? 1 : 0;
-                    _rightTouchVis.SetPos(_origRightVisPos + (_clickRightOffset * animId));
-                    _rightBtn.SetPos(_origRightPos + (_clickRightOffset * animId));
+                    var pressedOffset = time > .9f ? 1 : 0;
+                    _rightTouchVis.SetPos(_origRightVisPos + (_clickRightOffset * pressedOffset));
+                    _rightBtn.SetPos(_origRightPos + (_clickRightOffset * pressedOffset));
                 }
             }
         }
@@ -250,15 +250,15 @@ namespace game.screens {
         }
 
         public void EnableMoveUI() {
-            _inter.GetChild(8).ClearFlag(1);
-            _inter.GetChild(9).ClearFlag(1);
+            _inter.GetChild(8).ClearFlag((int)gui.Entity.FLAG.DISABLED);
+            _inter.GetChild(9).ClearFlag((int)gui.Entity.FLAG.DISABLED);
             ((Button)_inter.GetChild(8)).GetVisual(1).SetColorAlpha(0xffffff, 1f);
             ((Button)_inter.GetChild(9)).GetVisual(1).SetColorAlpha(0xffffff, 1f);
         }
 
         public void DisableMoveUI() {
-            _inter.GetChild(8).SetFlag(1);
-            _inter.GetChild(9).SetFlag(1);
+            _inter.GetChild(8).SetFlag((int)gui.Entity.FLAG.DISABLED);
+            _inter.GetChild(9).SetFlag((int)gui.Entity.FLAG.DISABLED);
             ((Button)_inter.GetChild(8)).GetVisual(1).SetColorAlpha(0x777777, 1f);
             ((Button)_inter.GetChild(9)).GetVisual(1).SetColorAlpha(0x777777, 1f);
         }

@@ -73,7 +73,7 @@ namespace game.screens {
             if (bonus)
                 _worldText.SetValue("BONUS " + ((_world - 1) * 2 + (_levelIndex + 1)));
             else
-                _worldText.SetValue("LEVEL " + ((_world - 1) * 8 + (_levelIndex + 1)));
+                _worldText.SetValue("LEVEL " + ((_world - 1) * WorldManager.NUM_LEVELS + (_levelIndex + 1)));
 
             SequenceButtonAnim((Button)_inter.GetChild(0), 0);
             SequenceButtonAnim((Button)_inter.GetChild(1), 1);
@@ -81,12 +81,12 @@ namespace game.screens {
         }
 
         private void SequenceButtonAnim(Button b, float order) {
-            var clip = _mode.GetGUIManager().GetClipName(6);
-            var clip2 = _mode.GetGUIManager().GetClipName(1);
+            var showAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+            var idleAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 
             SetTransformScale(b.GetGameObject().transform, 0f);
-            AddTA(new update.TimedAction(new System.Func<string, float>(b.PlayAnim), clip), 0.175f * order);
-            AddTA(new update.TimedAction(new System.Func<string, float>(b.PlayAnim), clip2), 0.175f * order + 0.7f);
+            AddTA(new update.TimedAction(new System.Func<string, float>(b.PlayAnim), showAnim), 0.175f * order);
+            AddTA(new update.TimedAction(new System.Func<string, float>(b.PlayAnim), idleAnim), 0.175f * order + 0.7f);
         }
 
         private void OnPlayClick() {

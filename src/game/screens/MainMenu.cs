@@ -61,13 +61,13 @@ namespace game.screens
             _inter.Show();
 			
             Visual logo				= (Visual)_inter.GetChild(1);
-            gui.Button track			= (gui.Button)_inter.GetChild(ID_BUTTON_START);
+            gui.Button playButton			= (gui.Button)_inter.GetChild(ID_BUTTON_START);
 			
             SetTransformScale(logo.GetGameObject().transform, 0);
-            SetTransformScale(track.GetGameObject().transform, 0);
+            SetTransformScale(playButton.GetGameObject().transform, 0);
 			
-            string showAnim = _mode.GetGUIManager().GetClipName(6);
-            string idleAnim = _mode.GetGUIManager().GetClipName(1);
+            string showAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+            string idleAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 
             float xtraDelay = 0;
 			
@@ -88,11 +88,11 @@ namespace game.screens
                 xtraDelay += 0.15f;				
             }
 			
-            AddTA(new TimedAction(new Func<string, float>(track.PlayAnim), showAnim), xtraDelay + 0.1f);	
+            AddTA(new TimedAction(new Func<string, float>(playButton.PlayAnim), showAnim), xtraDelay + 0.1f);	
 
             AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.munchyLogoSFX), 0.1f);
 
-            AddTA(new TimedAction(new Func<string, float>(track.PlayAnim), idleAnim), xtraDelay + 0.1f + 0.8f);	
+            AddTA(new TimedAction(new Func<string, float>(playButton.PlayAnim), idleAnim), xtraDelay + 0.1f + 0.8f);	
 
             xtraDelay += 1;
 

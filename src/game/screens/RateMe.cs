@@ -57,8 +57,8 @@ namespace game.screens
 			SetTransformScale(yesButton.GetGameObject().transform, 0);
 			SetTransformScale(noButton.GetGameObject().transform, 0);
 			
-			string showAnim = _mode.GetGUIManager().GetClipName(6);
-            string idleAnim = _mode.GetGUIManager().GetClipName(1);
+			string showAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+            string idleAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 			
 			float xtraDelay = 0;
 			

@@ -44,10 +44,10 @@ namespace game.screens
 			AddActionsToButton((Button)_inter.GetChild(0));
 			AddActionsToButton((Button)_inter.GetChild(1));
 			
-			AddAnimToGO(_blackGradient.GetGameObject(), 9, 960, 960, true);
-			AddAnimToVisual(_progressPanel, 6, true);
-			AddAnimToGO(_progressBar.GetGameObject(), 6, 1, 1, true);
-			AddAnimToGO(_worldText.GetGameObject(), 6, _worldText.GetSizeX(), _worldText.GetSizeZ(), true);
+			AddAnimToGO(_blackGradient.GetGameObject(), (int)gui.Manager.ANIM.LVL_TRANS_FADE_IN, 960, 960, true);
+			AddAnimToVisual(_progressPanel, (int)gui.Manager.ANIM.POP_IN_2D, true);
+			AddAnimToGO(_progressBar.GetGameObject(), (int)gui.Manager.ANIM.POP_IN_2D, 1, 1, true);
+			AddAnimToGO(_worldText.GetGameObject(), (int)gui.Manager.ANIM.POP_IN_2D, _worldText.GetSizeX(), _worldText.GetSizeZ(), true);
 		}
 		
 		public override void Dispose()
@@ -67,7 +67,7 @@ namespace game.screens
 			
 			_saveMeCost		        = (int)args[0];
             float percent	        = (float)args[1];
-            int stage               = (int)args[2];
+            int level               = (int)args[2];
             int world               = (int)args[3];
             bool isBonus            = (bool)args[4];
             int score               = (int)args[5];
@@ -80,15 +80,15 @@ namespace game.screens
 
 			if(isBonus)
 			{
-                _worldText.SetValue("BONUS " + ((world - 1) * 2 + stage));
+                _worldText.SetValue("BONUS " + ((world - 1) * 2 + level));
 			}
-            else if(world == 4 && stage == 8)
+            else if(world == WorldManager.NUM_WORLDS && level == WorldManager.NUM_LEVELS)
             {
                 _worldText.SetValue("FINAL LEVEL");
             }
 			else
 			{
-                _worldText.SetValue("LEVEL " + ((world - 1) * 8 + stage));
+                _worldText.SetValue("LEVEL " + ((world - 1) * WorldManager.NUM_LEVELS + level));
 			}
 
             DoShowSequence();
@@ -104,10 +104,10 @@ namespace game.screens
 
             _animPlaying = true;
 
-            string showAnim = _mode.GetGUIManager().GetClipName(6);
-			string idleAnim = _mode.GetGUIManager().GetClipName(1);
+            string showAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.POP_IN_2D);
+			string idleAnim = _mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.BREATHE_2D);
 
-            _blackGradient.PlayAnim(_mode.GetGUIManager().GetClipName(9));
+            _blackGradient.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.LVL_TRANS_FADE_IN));
 
             AddTA(new TimedAction(new Func<string, float>(_worldText.PlayAnimBase), showAnim), 1f);
             AddTA(new TimedAction(new Func<SFXEvent, Channel>(_mode.PlaySFX), _mode.scoreHudSwoosh1SFX), 1f);

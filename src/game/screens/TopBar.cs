@@ -62,7 +62,7 @@ namespace game.screens
 
             SetScore(0);
 			
-			((Button)_inter.GetChild(3)).SetMode(1);
+			((Button)_inter.GetChild(3)).SetMode((int)gui.Button.MODE.DOWN);
 			
 			AddSlideInOutAnimsToGO(_coinsButton.GetGameObject(), _coinsButton.GetPos());
 			AddSlideInOutAnimsToGO(_cakeButton.GetGameObject(), _cakeButton.GetPos());
@@ -75,8 +75,8 @@ namespace game.screens
 		
 		private void AddSlideInOutAnimsToGO(GameObject go, Vector3 pos)
 		{
-            AddAnimToGO(go, 14, pos.x, pos.z, false);
-            AddAnimToGO(go, 15, pos.x, pos.z, true);
+            AddAnimToGO(go, (int)gui.Manager.ANIM.MOVE_Z_FROM_520, pos.x, pos.z, false);
+            AddAnimToGO(go, (int)gui.Manager.ANIM.MOVE_Z_TO_520, pos.x, pos.z, true);
 		}
 		
 		public override void Dispose()
@@ -167,7 +167,7 @@ namespace game.screens
 		public void AnimInCoins()
 		{
 			_coinsButton.Show();			
-			_coinsButton.PlayAnim(_mode.GetGUIManager().GetClipName(14), true);
+			_coinsButton.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.MOVE_Z_FROM_520), true);
 		}
 
         public void ShowCoinBling()
@@ -183,7 +183,7 @@ namespace game.screens
 		public void AnimInCakes()
 		{
 			_cakeButton.Show();			
-			_cakeButton.PlayAnim(_mode.GetGUIManager().GetClipName(14), true);
+			_cakeButton.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.MOVE_Z_FROM_520), true);
 		}
 		
 		public void AnimOutCoins()
@@ -191,7 +191,7 @@ namespace game.screens
 			_quickCoinsActive = false;
 			
 			_coinsButton.Show();
-			_coinsButton.PlayAnim(_mode.GetGUIManager().GetClipName(15), true);
+			_coinsButton.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.MOVE_Z_TO_520), true);
 		}
 		
 		public void AnimOutCakes()
@@ -199,7 +199,7 @@ namespace game.screens
 			_quickCakesActive = false;
 			
 			_cakeButton.Show();
-			_cakeButton.PlayAnim(_mode.GetGUIManager().GetClipName(15), true);
+			_cakeButton.PlayAnim(_mode.GetGUIManager().GetClipName((int)gui.Manager.ANIM.MOVE_Z_TO_520), true);
 		}
 		
 		public void QuickAnimInCoins()
@@ -233,13 +233,13 @@ namespace game.screens
 		private void DisableElement(Entity e)
 		{
 			e.Hide();
-            e.SetFlag(1);
+            e.SetFlag((int)gui.Entity.FLAG.DISABLED);
 		}
 		
 		private void EnableElement(Entity e)
 		{
             e.Show();
-            e.ClearFlag(1);
+            e.ClearFlag((int)gui.Entity.FLAG.DISABLED);
 		}
 		
 		public void OnCoinsClicked()
